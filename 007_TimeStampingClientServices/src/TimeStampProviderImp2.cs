@@ -452,7 +452,7 @@ namespace TimeStampingClientServices
 
         public int verifyFileStamp(Byte[] fileContent, TSR stamp, Hashtable additionalInfo)
         {
-            byte[] hash = getHash(fileContent, stamp.GetHashAlgorithmOid());
+            byte[] hash = stamp.GetHashAlgorithmOid() != null ? getHash(fileContent, stamp.GetHashAlgorithmOid()) : null;
 
             return verifyHashStamp(hash, stamp, additionalInfo);
         }

@@ -27,7 +27,6 @@ using Org.BouncyCastle.Crypto;
 
 using Org.BouncyCastle.Ocsp;
 using co.com.lorvoro.LargeCMS;
-using APILorvoro.co.com.lorvoro.OCSP;
 using co.com.lorvoro.toVerifyObject.core;
 using co.com.lorvoro.lorvoroUtils.core;
 using co.com.lorvoro.lorvoroException.core;
@@ -640,7 +639,7 @@ namespace co.com.lorvoro.toVerifyObject.core
         /// <returns></returns>
         public string GetDNValue(string identifier)
         {
-            return (string)GetSubjectDN().GetValues(new DerObjectIdentifier(identifier))[0];
+            return (string)GetSubjectDN().GetValueList(new DerObjectIdentifier(identifier))[0];
         }
 
         /// <summary>

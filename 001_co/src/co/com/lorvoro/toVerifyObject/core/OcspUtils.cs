@@ -12,6 +12,7 @@ using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Asn1.Utilities;
 using Org.BouncyCastle.X509;
 using Org.BouncyCastle.Ocsp;
+using OcspRespGenerator = Org.BouncyCastle.Ocsp.OcspRespStatus;
 using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Security;
 using Org.BouncyCastle.Security.Certificates;
