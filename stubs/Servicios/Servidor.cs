@@ -22,6 +22,13 @@ namespace Servicios
         /// <summary>Ruta (sin prefijo, sin barra final) y su manejador.</summary>
         private static readonly Dictionary<string, Action<HttpListenerContext>> rutas = new Dictionary<string, Action<HttpListenerContext>>
         {
+            { "/ocsp", Ocsp.Atender },
+            { "/crl", Crl.Atender },
+            { "/tsa", Tsa.Abierta },
+            { "/tsa-basica", Tsa.Basica },
+            { "/tsa-firmada", Tsa.Firmada },
+            { "/firmaHash", FirmaHash.Atender },
+            { "/WSTimeStamp", WSTimeStamp.Atender },
         };
 
         /// <summary>Inicia el servidor una sola vez por proceso; las llamadas siguientes no hacen nada.</summary>

@@ -18,7 +18,7 @@ namespace co.com.lorvoro.kronos.test
         [Test]
         public void certificadoSinHashSha1()
         {
-            string _tsaURL = "http://tsa.timestamp.example:9235";
+            string _tsaURL = System.Configuration.ConfigurationManager.AppSettings["tsaCertificado"];
             string _policy = "1.3.6.1.4.1.23267.60.1";
             string _hashAlgorithm = "SHA-1";
             // The certificate is read relative to the test working directory, two levels above it;
@@ -58,7 +58,7 @@ namespace co.com.lorvoro.kronos.test
 
         public void certificadoSinHashSha256()
         {
-            string _tsaURL = "http://tsa.timestamp.example:9235";
+            string _tsaURL = System.Configuration.ConfigurationManager.AppSettings["tsaCertificado"];
             string _policy = "1.3.6.1.4.1.23267.60.1";
             string _hashAlgorithm = "SHA-256";
             TSAAuthentication authentication = new TSACertAuthentication(File.ReadAllBytes(@"..\..\test\resources\certificates\CertDemoEstampa.p12"), "<DEMO_CERT_PASSWORD_ALT>", null);
@@ -88,7 +88,7 @@ namespace co.com.lorvoro.kronos.test
         [Test]
         public void certificadoSinHashSha384()
         {
-            string _tsaURL = "http://tsa.timestamp.example:9235";
+            string _tsaURL = System.Configuration.ConfigurationManager.AppSettings["tsaCertificado"];
             string _policy = "1.3.6.1.4.1.23267.60.1";
             string _hashAlgorithm = "SHA-384";
             TSAAuthentication authentication = new TSACertAuthentication(File.ReadAllBytes(@"..\..\test\resources\certificates\CertDemoEstampa.p12"), "<DEMO_CERT_PASSWORD>", null);
@@ -118,7 +118,7 @@ namespace co.com.lorvoro.kronos.test
         [Test]
         public void certificadoSinHashSha512()
         {
-            string _tsaURL = "http://tsa.timestamp.example:9235";
+            string _tsaURL = System.Configuration.ConfigurationManager.AppSettings["tsaCertificado"];
             string _policy = "1.3.6.1.4.1.23267.60.1";
             string _hashAlgorithm = "SHA-512";
             TSAAuthentication authentication = new TSACertAuthentication(File.ReadAllBytes(@"..\..\test\resources\certificates\CertDemoEstampa.p12"), "<DEMO_CERT_PASSWORD>", null);

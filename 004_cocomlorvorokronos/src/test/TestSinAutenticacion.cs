@@ -20,7 +20,7 @@ namespace co.com.lorvoro.kronos.test
         {
             // Every test in this class needs this address reachable on the network, otherwise the
             // stamp call fails.
-            string _tsaURL = "http://192.168.140.15/TSS/HttpTspServer";
+            string _tsaURL = System.Configuration.ConfigurationManager.AppSettings["tsaSinAutenticacion"];
             string _policy = "1.3.6.1.4.1.23267.60.1";
             string _hashAlgorithm = "SHA-1";
             TSAAuthentication authentication = new TSAWithoutAuthentication();
@@ -56,7 +56,7 @@ namespace co.com.lorvoro.kronos.test
         [Test]
         public void sinAutenticacionSinHashSha256()
         {
-            string _tsaURL = "http://192.168.140.15/TSS/HttpTspServer";
+            string _tsaURL = System.Configuration.ConfigurationManager.AppSettings["tsaSinAutenticacion"];
             string _policy = "1.3.6.1.4.1.23267.60.1";
             string _hashAlgorithm = "SHA-256";
             TSAAuthentication authentication = new TSAWithoutAuthentication();
@@ -86,7 +86,7 @@ namespace co.com.lorvoro.kronos.test
         [Test]
         public void sinAutenticacionSinHashSha384()
         {
-            string _tsaURL = "http://192.168.140.15/TSS/HttpTspServer";
+            string _tsaURL = System.Configuration.ConfigurationManager.AppSettings["tsaSinAutenticacion"];
             string _policy = "1.3.6.1.4.1.23267.60.1";
             string _hashAlgorithm = "SHA-384";
             TSAAuthentication authentication = new TSAWithoutAuthentication();
@@ -116,7 +116,7 @@ namespace co.com.lorvoro.kronos.test
         [Test]
         public void sinAutenticacionSinHashSha512()
         {
-            string _tsaURL = "http://192.168.140.15/TSS/HttpTspServer";
+            string _tsaURL = System.Configuration.ConfigurationManager.AppSettings["tsaSinAutenticacion"];
             string _policy = "1.3.6.1.4.1.23267.60.1";
             string _hashAlgorithm = "SHA-512";
             TSAAuthentication authentication = new TSAWithoutAuthentication();

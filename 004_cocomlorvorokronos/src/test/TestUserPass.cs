@@ -4,7 +4,6 @@ using co.com.lorvoro.kronos.authentications;
 using co.com.lorvoro.kronos.response;
 using co.com.lorvoro.kronos.exception;
 using co.com.lorvoro.kronos.verify;
-using co.com.lorvoro.commons.serviceimpl;
 
 namespace co.com.lorvoro.kronos.test
 {
@@ -18,7 +17,7 @@ namespace co.com.lorvoro.kronos.test
         [Test]
         public void userpassSinHashSha1()
         {
-            string _tsaURL = "http://192.168.150.91:9233";
+            string _tsaURL = System.Configuration.ConfigurationManager.AppSettings["tsaUsuario"];
             string _policy = "";
 
             string _hashAlgorithm = "SHA-1";
