@@ -38,12 +38,12 @@ namespace CertiFirmaNET
                         if (!string.IsNullOrEmpty(a_DisplayName) && !string.IsNullOrEmpty(a_UninstallString))
                         {
                             //Para la version 1.8 en adelante
-                            if (SubKey == "CertiTool1.0.0.0" || SubKey == "CertiTool2.0.0.0" || SubKey == "CertiTool2.2.0.0" || SubKey== "CertiTool3.0.0.0")
+                            if (SubKey.Equals("CertiTool1.0.0.0", System.StringComparison.OrdinalIgnoreCase) || SubKey.Equals("CertiTool2.0.0.0", System.StringComparison.OrdinalIgnoreCase) || SubKey.Equals("CertiTool2.2.0.0", System.StringComparison.OrdinalIgnoreCase) || SubKey.Equals("CertiTool3.0.0.0", System.StringComparison.OrdinalIgnoreCase))
                             {
                                 Status = false;
                             }
                             //Para la version 1.7 y anteriores
-                            if (SubKey == "Certifirma_is1")
+                            if (SubKey.Equals("Certifirma_is1", System.StringComparison.OrdinalIgnoreCase))
                             {
                                 Status = false;
                             }
@@ -153,7 +153,7 @@ namespace CertiFirmaNET
                         if (!string.IsNullOrEmpty(a_DisplayName) && !string.IsNullOrEmpty(a_UninstallString))
                         {
                             //Para la version 1.8 en adelante
-                            if (SubKey == "CertiTool1.0.0.0" || SubKey == "CertiTool2.0.0.0" || SubKey == "CertiTool2.2.0.0" || SubKey== "CertiTool3.0.0.0")
+                            if (SubKey.Equals("CertiTool1.0.0.0", System.StringComparison.OrdinalIgnoreCase) || SubKey.Equals("CertiTool2.0.0.0", System.StringComparison.OrdinalIgnoreCase) || SubKey.Equals("CertiTool2.2.0.0", System.StringComparison.OrdinalIgnoreCase) || SubKey.Equals("CertiTool3.0.0.0", System.StringComparison.OrdinalIgnoreCase))
                             {
                                 string[] Args = a_UninstallString.Split(' ');
                                 
@@ -169,7 +169,7 @@ namespace CertiFirmaNET
                                 _Process.WaitForExit(5000);
                             }
                             //Para la version 1.7 y anteriores
-                            if (SubKey == "Certifirma_is1")
+                            if (SubKey.Equals("Certifirma_is1", System.StringComparison.OrdinalIgnoreCase))
                             {
                                 l_UninstallString = KeyProduct.GetValue("QuietUninstallString");
                                 a_UninstallString = l_UninstallString != null ? l_UninstallString.ToString() : string.Empty;

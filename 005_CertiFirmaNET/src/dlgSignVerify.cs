@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using Com.Lorvoro.Certificates;
-using Com.Lorvoro.Signature;
-using Com.Lorvoro.Viewer;
 using CertiFirmaNET.Properties;
 
 using Org.BouncyCastle.Utilities;
@@ -16,7 +13,7 @@ using Org.BouncyCastle.Cms;
 using Org.BouncyCastle.Asn1.X509;
 
 using System.Runtime.Remoting.Metadata;
-using iTextSharpCert.text.pdf;
+using iTextSharp.text.pdf;
 using iTextSharpCert.text.pdf.security;
 
 using Com.Lorvoro.Collections;
@@ -101,7 +98,7 @@ namespace CertiFirmaNET
                             //-- Inicio método aleternativo para verificación de PDF
                             PdfReader reader = new PdfReader(lvI.SubItems[1].Text);
                             AcroFields afields = reader.AcroFields;
-                            List<String> names = afields.GetSignatureNames();
+                            IList<String> names = afields.GetSignatureNames();
 
                             if (names.Count == 0)
                             {
@@ -117,12 +114,12 @@ namespace CertiFirmaNET
                             {
                                 Object objName = (String) nameLoop;
                                 PdfDictionary v = afields.GetSignatureDictionary((String)objName);
-                                PdfString contents = (PdfString) v.Get(PdfName.CONTENTS);
+                                PdfString contents = (PdfString) v.Get(PdfName.Contents);
                                 byte[] bytecontent = contents.GetBytes();
                                 X509Certificate2 x509Certificate = new X509Certificate2(bytecontent);
                                 certificateCollection.Add(x509Certificate);
 
-                                PdfPKCS7 manager = afields.VerifySignature((String) objName);
+                                PdfPkcs7 manager = afields.VerifySignature((String) objName);
                                 signOnCol[signIndex++] = manager.SignDate;
 
                                 signers += manager.SignName;
@@ -177,7 +174,7 @@ namespace CertiFirmaNET
 
                             PdfReader reader = new PdfReader(lvI.SubItems[1].Text);
                             AcroFields afields = reader.AcroFields;
-                            List<String> names = afields.GetSignatureNames();
+                            IList<String> names = afields.GetSignatureNames();
 
                             if (names.Count == 0)
                             {
@@ -190,8 +187,8 @@ namespace CertiFirmaNET
                             {
                                 Object objName = (String) nameLoop;
                                 PdfDictionary v = afields.GetSignatureDictionary((String)objName);
-                                PdfString contents = (PdfString) v.Get(PdfName.CONTENTS);
-                                PdfPKCS7 manager = afields.VerifySignature((String) objName);
+                                PdfString contents = (PdfString) v.Get(PdfName.Contents);
+                                PdfPkcs7 manager = afields.VerifySignature((String) objName);
 
                                 signers += manager.SignName;
 

@@ -1,4 +1,5 @@
 using System;
+using System.Text;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;
 using NUnit.Framework;
@@ -35,6 +36,9 @@ namespace Co.Tests
         {
             Assert.IsTrue(new CMSAttachedVerifier(Demo.Firmar(Demo.Contenido, "firmante")).verify(false, Demo.Intermedia, Demo.Raiz));
             Assert.IsFalse(new CMSAttachedVerifier(Demo.Firmar(Demo.Contenido, "revocado")).verify(false, Demo.Intermedia, Demo.Raiz));
+            byte[] alterada = Demo.Firmar(Demo.Contenido, "firmante");
+            alterada[Encoding.ASCII.GetString(alterada).IndexOf("Contenido de prueba")] ^= 1;
+            Assert.IsFalse(new CMSAttachedVerifier(alterada).verify(false, Demo.Intermedia, Demo.Raiz));
         }
 
         [Test]

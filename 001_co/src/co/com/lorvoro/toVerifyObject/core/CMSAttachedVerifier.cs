@@ -327,6 +327,7 @@ namespace co.com.lorvoro.toVerifyObject.core
         {
             try
             {
+                if (!checkStructure()) return false;
                 foreach (SignerInfo signerInfo in signerInfoCollection)
                 {
                     string response = "";

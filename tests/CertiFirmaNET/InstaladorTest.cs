@@ -1,0 +1,141 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Configuration.Install;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Security.Cryptography.X509Certificates;
+using System.Threading;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using NUnit.Framework;
+
+namespace CertiFirmaNET.Tests
+{
+    /// <summary>Installer1 (Install, Commit) y el botón Almacén de las dos ventanas.</summary>
+    public class InstaladorTest
+    {
+        private const string Desinstalar = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\";
+        private static readonly StoreName[] Almacenes = { StoreName.TrustedPublisher, StoreName.Root, StoreName.CertificateAuthority, StoreName.TrustedPeople };
+
+        /// <summary>Fija los argumentos del proceso de mono: de ellos sale Application.StartupPath.</summary>
+        [DllImport("__Internal")]
+        private static extern int mono_runtime_set_main_args(int argc, string[] argv);
+
+        private static bool Esta(StoreName nombre, StoreLocation ubicacion, X509Certificate2 certificado, bool quitar)
+        {
+            X509Store store = new X509Store(nombre, ubicacion);
+            store.Open(OpenFlags.ReadWrite);
+            bool esta = store.Certificates.Find(X509FindType.FindByThumbprint, certificado.Thumbprint, false).Count > 0;
+            if (quitar)
+                store.Remove(certificado);
+            store.Close();
+            return esta;
+        }
+
+        [Test]
+        public void InstalaYAgregaLosCertificadosALosAlmacenes()
+        {
+            string destino = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + "/";
+            Directory.CreateDirectory(destino + "Certificados");
+            List<X509Certificate2> certificados = new List<X509Certificate2>();
+            foreach (string archivo in Directory.GetFiles(Path.Combine(TestContext.CurrentContext.TestDirectory, "Certificados")))
+            {
+                File.Copy(archivo, destino + "Certificados/" + Path.GetFileName(archivo));
+                certificados.Add(new X509Certificate2(archivo));
+            }
+            Assert.AreEqual(2, certificados.Count);
+            // Los almacenes de la máquina solo los toca el instalador: se vacían antes y después.
+            foreach (StoreName nombre in Almacenes)
+                foreach (X509Certificate2 certificado in certificados)
+                    Esta(nombre, StoreLocation.LocalMachine, certificado, true);
+
+            Installer1 instalador = new Installer1 { Context = new InstallContext() };
+            instalador.Context.Parameters["TARGETDIR"] = destino;
+            instalador.Install(new Hashtable());
+            instalador.Commit(new Hashtable());
+
+            foreach (StoreLocation ubicacion in new[] { StoreLocation.LocalMachine, StoreLocation.CurrentUser })
+                foreach (StoreName nombre in Almacenes)
+                    foreach (X509Certificate2 certificado in certificados)
+                        Assert.IsTrue(Esta(nombre, ubicacion, certificado, ubicacion == StoreLocation.LocalMachine), ubicacion + " " + nombre + " " + certificado.Subject);
+            Directory.Delete(destino, true);
+        }
+
+        [Test]
+        public void NoInstalaSobreUnaVersionAnterior()
+        {
+            foreach (string version in new[] { "CertiTool3.0.0.0", "Certifirma_is1" })
+            {
+                RegistryKey clave = Registry.LocalMachine.CreateSubKey(Desinstalar + version);
+                try
+                {
+                    clave.SetValue("DisplayName", "Versión anterior");
+                    // Sin UninstallString no cuenta como instalada.
+                    new Installer1().Install(new Hashtable());
+                    clave.SetValue("UninstallString", "desinstalar.exe /x");
+                    Assert.Throws<InstallException>(() => new Installer1().Install(new Hashtable()), version);
+                }
+                finally
+                {
+                    clave.Close();
+                    Registry.LocalMachine.DeleteSubKeyTree(Desinstalar + version);
+                }
+            }
+        }
+
+        private static ToolStripItem Boton(Control control, string texto)
+        {
+            foreach (Control hijo in control.Controls)
+            {
+                ToolStripItem boton = hijo is ToolStrip barra ? barra.Items.Cast<ToolStripItem>().FirstOrDefault(i => i.Text == texto) : null;
+                if ((boton = boton ?? Boton(hijo, texto)) != null)
+                    return boton;
+            }
+            return null;
+        }
+
+        private static List<int> Certmgr()
+        {
+            List<int> procesos = new List<int>();
+            foreach (Process proceso in Process.GetProcesses())
+                try
+                {
+                    if (File.ReadAllText("/proc/" + proceso.Id + "/cmdline").Contains("certmgr.exe"))
+                        procesos.Add(proceso.Id);
+                }
+                catch (IOException) { }
+            return procesos;
+        }
+
+        [Test]
+        public void AlmacenAbreElAdministradorDeCertificados()
+        {
+            // El programa corre desde su carpeta, no desde la del testhost.
+            string[] argumentos = Environment.GetCommandLineArgs();
+            mono_runtime_set_main_args(1, new[] { Path.Combine(TestContext.CurrentContext.TestDirectory, "CertiFirmaNET.exe") });
+            try
+            {
+                foreach (Form ventana in new Form[] { new Container(), new ContainerPDF() })
+                {
+                    ventana.Show();
+                    Application.DoEvents();
+                    List<int> antes = Certmgr();
+                    Boton(ventana, "Almacen").PerformClick();
+                    List<int> nuevos = new List<int>();
+                    for (int i = 0; i < 100 && nuevos.Count == 0; i++, Thread.Sleep(100))
+                        nuevos = Certmgr().Except(antes).ToList();
+                    nuevos.ForEach(id => Process.GetProcessById(id).Kill());
+                    ventana.Dispose();
+                    Assert.AreEqual(1, nuevos.Count, ventana.GetType().Name);
+                }
+            }
+            finally
+            {
+                mono_runtime_set_main_args(argumentos.Length, argumentos);
+            }
+        }
+    }
+}
