@@ -21,7 +21,10 @@ namespace CertiFirmaNET
         /// <summary>
         /// Carpeta donde queda la copia de la licencia cargada.
         /// </summary>
-        public static readonly string CarpetaLicencia = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "CertiFirmaNET");
+        public static string CarpetaLicencia
+        {
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "CertiFirmaNET"); }
+        }
 
         public CargueLicencia()
         {
@@ -41,7 +44,8 @@ namespace CertiFirmaNET
         }
 
         /// <summary>
-        /// Copia el archivo elegido a la carpeta de la licencia, reemplazando la que hubiera.
+        /// Copia el archivo elegido a la carpeta de la licencia y quita de ella la que hubiera; elegir la
+        /// licencia ya cargada la conserva.
         /// </summary>
         private void btnCargar_Click(object sender, EventArgs e)
         {
@@ -50,10 +54,13 @@ namespace CertiFirmaNET
                 MessageBox.Show("Seleccione un archivo de licencia existente.", "Licencias", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
-            if (Directory.Exists(CarpetaLicencia))
-                Directory.Delete(CarpetaLicencia, true);
+            string copia = Path.Combine(CarpetaLicencia, Path.GetFileName(txtArchivo.Text));
             Directory.CreateDirectory(CarpetaLicencia);
-            File.Copy(txtArchivo.Text, Path.Combine(CarpetaLicencia, Path.GetFileName(txtArchivo.Text)));
+            if (Path.GetFullPath(txtArchivo.Text) != copia)
+                File.Copy(txtArchivo.Text, copia, true);
+            foreach (string archivo in Directory.GetFiles(CarpetaLicencia))
+                if (archivo != copia)
+                    File.Delete(archivo);
             lblEstado.Text = "Licencia cargada: " + Path.GetFileName(txtArchivo.Text);
         }
 

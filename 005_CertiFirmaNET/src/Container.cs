@@ -621,6 +621,7 @@ namespace CertiFirmaNET
 			CloseMdiForm();
 			frmBrowseBatchPdf frmChild = new frmBrowseBatchPdf();
 			frmChild.MdiParent = this;		
+			frmChild.RutaArchivo = nombreArchivo;
 			frmChild.Show();
 		}
 

@@ -112,12 +112,12 @@ namespace CertiFirmaNET
 			this.RoFirmarDocumentos.Click += new EventHandler(this.rbtnFirmarDocumentosMask_Click);
 			this.RoFirmaryEstampar.Click += new EventHandler(this.rbtnFirmaryEstamparMask_Click);
 			this.rbManual.Click += new EventHandler(this.rbManual_Click);
-			this.rbFirmarPDF.Click += new EventHandler(this.rbtnFirmarPdf_Click);
+			this.rbFirmarPDF.Click += new EventHandler(this.rbtnFirmarPdfMask_Click);
 			roVerificarFirmas.Click += new EventHandler(this.rbtnVerificarMask_Click);			
 			this.roCondicionesdeuso.Click += new EventHandler(roCondicionesdeuso_Click);			
 			this.rbCondicionesUso.Click += new EventHandler(roCondicionesdeuso_Click);
 			this.roCargarLicencia.Click += new EventHandler(roCargarLicencia_Click);
-			this.menuItemFirmarDocumento.Click += new EventHandler(this.rbtnFirmarPdf_Click);
+			this.menuItemFirmarDocumento.Click += new EventHandler(this.rbtnFirmarPdfMask_Click);
 			this.ribbonOrbVerificarEstampa.Click += new EventHandler(this.rbtnVerificarEstampaMask_Click);										
 			this.roSalir.Click += new EventHandler(roSalir_Click);
 
@@ -154,6 +154,11 @@ namespace CertiFirmaNET
 			timer7.Tick += new EventHandler(timer7_Tick);
 			rbAlmacen.MouseEnter += new System.Windows.Forms.MouseEventHandler(rbAlmacen_MouseEnter);
 			rbAlmacen.MouseLeave += new System.Windows.Forms.MouseEventHandler(rbAlmacen_MouseLeave);
+
+			timer8.Interval = 500;
+			timer8.Tick += new EventHandler(timer8_Tick);
+			rbAyuda.MouseEnter += new System.Windows.Forms.MouseEventHandler(rbAyuda_MouseEnter);
+			rbAyuda.MouseLeave += new System.Windows.Forms.MouseEventHandler(rbAyuda_MouseLeave);
 		}
 
 		/// <summary>
@@ -408,6 +413,7 @@ namespace CertiFirmaNET
 		}
 		private void rbAyuda_MouseEnter(object sender, MouseEventArgs e)
 		{
+			_ob = sender;
 			timer8.Start();
 		}
 
@@ -613,6 +619,12 @@ namespace CertiFirmaNET
 			rbtnFirmaryEstampar_Click(sender, e);
 		}
 
+		private void rbtnFirmarPdfMask_Click(object sender, EventArgs e)
+		{
+			nombreArchivo = "";
+			rbtnFirmarPdf_Click(sender, e);
+		}
+
 		/// <summary>
 		/// Closes whatever child is open, then opens batch signing. The form gets the preloaded
 		/// list when a file name is known, and the empty constructor otherwise.
@@ -670,11 +682,10 @@ namespace CertiFirmaNET
 				}
 				return;
 			}
-			// PDF signing ignores nombreArchivo and comando, so a file given with -firmarPdf is
-			// not passed to the form.
 			CloseMdiForm();
 			frmBrowseBatchPdf frmBrowseBatchPdf = new frmBrowseBatchPdf();
 			frmBrowseBatchPdf.MdiParent = this;
+			frmBrowseBatchPdf.RutaArchivo = nombreArchivo;
 			frmBrowseBatchPdf.Show();
 		}
 

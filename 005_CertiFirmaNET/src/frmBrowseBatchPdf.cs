@@ -3,8 +3,11 @@ extern alias bc2;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Security.Cryptography.X509Certificates;
 
+using bc2::Org.BouncyCastle.Crypto;
 using bc2::Org.BouncyCastle.Pkcs;
+using bc2::Org.BouncyCastle.Security;
 using iTextSharp.text.pdf;
 
 namespace CertiFirmaNET
@@ -35,7 +38,20 @@ namespace CertiFirmaNET
             bc2::Org.BouncyCastle.X509.X509Certificate[] certificados = new bc2::Org.BouncyCastle.X509.X509Certificate[cadena.Length];
             for (int i = 0; i < cadena.Length; i++)
                 certificados[i] = cadena[i].Certificate;
+            Firmar(archivos, almacen.GetKey(alias).Key, certificados);
+        }
 
+        /// <summary>
+        /// Firma con un certificado del almacén personal (DlgCertitoken), con su llave tomada con DotNetUtilities
+        /// </summary>
+        protected override void Firmar(List<FileToSign> archivos, X509Certificate2 firmante)
+        {
+            Firmar(archivos, DotNetUtilities.GetKeyPair(firmante.PrivateKey).Private,
+                new bc2::Org.BouncyCastle.X509.X509Certificate[] { DotNetUtilities.FromX509Certificate(firmante) });
+        }
+
+        private static void Firmar(List<FileToSign> archivos, AsymmetricKeyParameter llave, bc2::Org.BouncyCastle.X509.X509Certificate[] certificados)
+        {
             foreach (FileToSign archivo in archivos)
             {
                 try
@@ -50,7 +66,7 @@ namespace CertiFirmaNET
                         //-- En modo de adición las firmas anteriores siguen siendo válidas
                         PdfStamper stamper = PdfStamper.CreateSignature(lector, salida, '\0', null, true);
                         PdfSignatureAppearance apariencia = stamper.SignatureAppearance;
-                        apariencia.SetCrypto(almacen.GetKey(alias).Key, certificados, null, PdfSignatureAppearance.WincerSigned);
+                        apariencia.SetCrypto(llave, certificados, null, PdfSignatureAppearance.WincerSigned);
                         apariencia.Reason = "Documento firmado digitalmente";
                         stamper.Close();
                     }

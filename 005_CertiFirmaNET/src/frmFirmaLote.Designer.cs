@@ -23,6 +23,7 @@ namespace CertiFirmaNET
             this.lblCertificado = new System.Windows.Forms.Label();
             this.txtCertificado = new System.Windows.Forms.TextBox();
             this.bExaminar = new System.Windows.Forms.Button();
+            this.bAlmacen = new System.Windows.Forms.Button();
             this.lblClave = new System.Windows.Forms.Label();
             this.txtClave = new System.Windows.Forms.TextBox();
             this.bFirmar = new System.Windows.Forms.Button();
@@ -79,6 +80,7 @@ namespace CertiFirmaNET
             this.gBFirmante.Controls.Add(this.lblCertificado);
             this.gBFirmante.Controls.Add(this.txtCertificado);
             this.gBFirmante.Controls.Add(this.bExaminar);
+            this.gBFirmante.Controls.Add(this.bAlmacen);
             this.gBFirmante.Controls.Add(this.lblClave);
             this.gBFirmante.Controls.Add(this.txtClave);
             this.gBFirmante.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F);
@@ -112,6 +114,16 @@ namespace CertiFirmaNET
             this.bExaminar.Text = "Examinar...";
             this.bExaminar.UseVisualStyleBackColor = true;
             this.bExaminar.Click += new System.EventHandler(this.bExaminar_Click);
+            // 
+            // bAlmacen
+            // 
+            this.bAlmacen.Location = new System.Drawing.Point(568, 66);
+            this.bAlmacen.Name = "bAlmacen";
+            this.bAlmacen.Size = new System.Drawing.Size(112, 37);
+            this.bAlmacen.TabIndex = 3;
+            this.bAlmacen.Text = "Almacén...";
+            this.bAlmacen.UseVisualStyleBackColor = true;
+            this.bAlmacen.Click += new System.EventHandler(this.bAlmacen_Click);
             // 
             // lblClave
             // 
@@ -177,6 +189,7 @@ namespace CertiFirmaNET
         private System.Windows.Forms.Label lblCertificado;
         private System.Windows.Forms.TextBox txtCertificado;
         private System.Windows.Forms.Button bExaminar;
+        private System.Windows.Forms.Button bAlmacen;
         private System.Windows.Forms.Label lblClave;
         private System.Windows.Forms.TextBox txtClave;
         private System.Windows.Forms.Button bFirmar;

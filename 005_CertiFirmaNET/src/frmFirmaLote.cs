@@ -8,7 +8,9 @@ using System.Text;
 using System.Windows.Forms;
 
 using Org.BouncyCastle.Cms;
+using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Pkcs;
+using Org.BouncyCastle.Security;
 using Org.BouncyCastle.X509.Store;
 
 namespace CertiFirmaNET
@@ -16,7 +18,8 @@ namespace CertiFirmaNET
     /// <summary>
     /// Pantalla común de firma por lotes: lista de archivos (agregados con el diálogo o recibidos),
     /// certificado del firmante en un archivo PKCS#12 con su contraseña y el botón que firma
-    /// cada archivo y muestra los resultados en dlgSignVerify
+    /// cada archivo y muestra los resultados en dlgSignVerify; o el botón Almacén, que firma con el
+    /// certificado del almacén personal que se elige en DlgCertitoken
     /// </summary>
     public partial class frmFirmaLote : Form
     {
@@ -73,19 +76,45 @@ namespace CertiFirmaNET
                 txtCertificado.Text = oFDCertificado.FileName;
         }
 
-        private void bFirmar_Click(object sender, EventArgs e)
+        /// <summary>
+        /// Indica si hay archivos en la lista; si no, se lo pide al usuario
+        /// </summary>
+        private bool HayArchivos()
         {
             if (lstArchivos.Items.Count == 0)
-            {
                 MessageBox.Show("Agregue los archivos que desea firmar.", "Firma de documentos");
+            return lstArchivos.Items.Count > 0;
+        }
+
+        private void bFirmar_Click(object sender, EventArgs e)
+        {
+            if (!HayArchivos())
                 return;
-            }
             if (!File.Exists(txtCertificado.Text))
             {
                 MessageBox.Show("Seleccione el archivo PKCS#12 con el certificado del firmante.", "Firma de documentos");
                 return;
             }
+            FirmarArchivos(archivos => Firmar(archivos, txtCertificado.Text, txtClave.Text));
+        }
 
+        /// <summary>
+        /// Abre DlgCertitoken: el certificado del almacén personal en cuya fila se hace clic firma los archivos
+        /// </summary>
+        private void bAlmacen_Click(object sender, EventArgs e)
+        {
+            if (!HayArchivos())
+                return;
+            using (DlgCertitoken dialogo = new DlgCertitoken())
+                if (dialogo.ShowDialog() == DialogResult.OK)
+                    FirmarArchivos(archivos => Firmar(archivos, dialogo.SelectedCertificate));
+        }
+
+        /// <summary>
+        /// Firma los archivos de la lista con la acción dada y muestra los resultados en dlgSignVerify
+        /// </summary>
+        private void FirmarArchivos(Action<List<FileToSign>> firmar)
+        {
             List<FileToSign> archivos = new List<FileToSign>();
             foreach (string ruta in lstArchivos.Items)
             {
@@ -97,7 +126,7 @@ namespace CertiFirmaNET
             Cursor = Cursors.WaitCursor;
             try
             {
-                Firmar(archivos, txtCertificado.Text, txtClave.Text);
+                firmar(archivos);
             }
             catch (Exception ex)
             {
@@ -131,6 +160,27 @@ namespace CertiFirmaNET
         {
             X509Certificate2 firmante = new X509Certificate2(rutaCertificado, clave, X509KeyStorageFlags.Exportable);
             Pkcs12Store almacen = null;
+            Firmar(archivos, firmante, archivo =>
+            {
+                if (almacen == null)
+                    using (FileStream p12 = File.OpenRead(rutaCertificado))
+                        almacen = new Pkcs12Store(p12, clave.ToCharArray());
+                return FirmarPorFlujo(archivo, almacen);
+            });
+        }
+
+        /// <summary>
+        /// Firma como la anterior con un certificado del almacén personal (DlgCertitoken); por flujo con su llave
+        /// tomada con DotNetUtilities
+        /// </summary>
+        protected virtual void Firmar(List<FileToSign> archivos, X509Certificate2 firmante)
+        {
+            Firmar(archivos, firmante, archivo => FirmarPorFlujo(archivo, DotNetUtilities.GetKeyPair(firmante.PrivateKey).Private,
+                DotNetUtilities.FromX509Certificate(firmante)));
+        }
+
+        private static void Firmar(List<FileToSign> archivos, X509Certificate2 firmante, Func<FileToSign, bool> firmarPorFlujo)
+        {
             foreach (FileToSign archivo in archivos)
             {
                 try
@@ -142,12 +192,7 @@ namespace CertiFirmaNET
                     if (frmBrowseBatch.estado.Equals(State.NET))
                         cofirma = FirmarEnMemoria(archivo, firmante);
                     else
-                    {
-                        if (almacen == null)
-                            using (FileStream p12 = File.OpenRead(rutaCertificado))
-                                almacen = new Pkcs12Store(p12, clave.ToCharArray());
-                        cofirma = FirmarPorFlujo(archivo, almacen);
-                    }
+                        cofirma = firmarPorFlujo(archivo);
                     archivo.Result = cofirma ? FileToSign.OPERATION_RESULT.COFIRMADO : FileToSign.OPERATION_RESULT.FIRMADO;
                     if (archivo.Operation == FileToSign.OPERATION.ESTAMPAR)
                         frmBrowseBatchEstampa.Estampar(archivo);
@@ -189,9 +234,13 @@ namespace CertiFirmaNET
             foreach (string a in almacen.Aliases)
                 if (almacen.IsKeyEntry(a))
                     alias = a;
-            Org.BouncyCastle.X509.X509Certificate certificado = almacen.GetCertificate(alias).Certificate;
+            return FirmarPorFlujo(archivo, almacen.GetKey(alias).Key, almacen.GetCertificate(alias).Certificate);
+        }
+
+        private static bool FirmarPorFlujo(FileToSign archivo, AsymmetricKeyParameter llave, Org.BouncyCastle.X509.X509Certificate certificado)
+        {
             CmsSignedDataStreamGenerator generador = new CmsSignedDataStreamGenerator();
-            generador.AddSigner(almacen.GetKey(alias).Key, certificado, CmsSignedGenerator.DigestSha256);
+            generador.AddSigner(llave, certificado, CmsSignedGenerator.DigestSha256);
             generador.AddCertificates(X509StoreFactory.Create("Certificate/Collection",
                 new X509CollectionStoreParameters(new Org.BouncyCastle.X509.X509Certificate[] { certificado })));
 

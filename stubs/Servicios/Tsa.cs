@@ -1,5 +1,5 @@
 // Stand-in: autoridad de estampado de tiempo (TSA) RFC 3161 externa a la que apuntan kronos y los programas.
-// Estampa con la llave de ca/tsa.p12 e incluye su certificado en cada estampa. Rutas: /tsa (abierta),
+// Estampa con la llave de ca/tsa.p12 e incluye su certificado cuando la petición lo pide (certReq). Rutas: /tsa (abierta),
 // /tsa-basica (usuario y contraseña Basic de la configuración) y /tsa-firmada (petición dentro de un CMS firmado).
 using System;
 using System.Configuration;

@@ -1,6 +1,8 @@
 using System;
 using System.Text;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -15,18 +17,39 @@ namespace CertiFirmaNET.Tests
     public class FirmaTests
     {
         private const BindingFlags Todo = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
-        private string dir, p12;
+        private string dir, p12, ca;
+        private string[] llaves;
+        private readonly List<Tuple<StoreName, X509Certificate2>> agregados = new List<Tuple<StoreName, X509Certificate2>>();
+
+        /// <summary>Anota los certificados que no están en el almacén del usuario, para quitarlos al final.</summary>
+        private void Anotar(StoreName nombre, params X509Certificate2[] certificados)
+        {
+            X509Store store = new X509Store(nombre, StoreLocation.CurrentUser);
+            store.Open(OpenFlags.ReadOnly);
+            agregados.AddRange(certificados.Where(c => !store.Certificates.Contains(c)).Select(c => Tuple.Create(nombre, c)));
+            store.Close();
+        }
+
+        /// <summary>Llaves privadas que guarda mono (certmgr las pone ahí).</summary>
+        private static string[] Llaves()
+        {
+            string carpeta = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "keypairs");
+            return Directory.Exists(carpeta) ? Directory.GetFiles(carpeta) : new string[0];
+        }
 
         [OneTimeSetUp]
         public void ConfiarEnLaCaDeDemostracion()
         {
             // Como el instalador: la raíz en Root y la intermedia en CA del usuario, para que cer.Verify() arme la cadena.
-            string ca = Path.Combine(TestContext.CurrentContext.TestDirectory, "ca");
+            ca = Path.Combine(TestContext.CurrentContext.TestDirectory, "ca");
+            llaves = Llaves();
             foreach (var par in new[] { Tuple.Create(StoreName.Root, "raiz.cer"), Tuple.Create(StoreName.CertificateAuthority, "intermedia.cer") })
             {
+                X509Certificate2 certificado = new X509Certificate2(Path.Combine(ca, par.Item2));
+                Anotar(par.Item1, certificado);
                 X509Store store = new X509Store(par.Item1, StoreLocation.CurrentUser);
                 store.Open(OpenFlags.ReadWrite);
-                store.Add(new X509Certificate2(Path.Combine(ca, par.Item2)));
+                store.Add(certificado);
                 store.Close();
             }
             p12 = Path.Combine(ca, "firmante.p12");
@@ -37,6 +60,15 @@ namespace CertiFirmaNET.Tests
         [OneTimeTearDown]
         public void Limpiar()
         {
+            foreach (var agregado in agregados)
+            {
+                X509Store store = new X509Store(agregado.Item1, StoreLocation.CurrentUser);
+                store.Open(OpenFlags.ReadWrite);
+                store.Remove(agregado.Item2);
+                store.Close();
+            }
+            foreach (string llave in Llaves().Except(llaves))
+                File.Delete(llave);
             Directory.Delete(dir, true);
         }
 
@@ -60,8 +92,11 @@ namespace CertiFirmaNET.Tests
             m.Invoke(o, args.Length > 0 || m.GetParameters().Length == 0 ? args : new object[] { o, EventArgs.Empty });
         }
 
-        /// <summary>Corre la acción cerrando los diálogos modales que abra; devuelve las filas de dlgSignVerify y los mensajes.</summary>
-        private static List<string> Dialogos(Action accion)
+        /// <summary>
+        /// Corre la acción cerrando los diálogos modales que abra; devuelve las filas de dlgSignVerify y los mensajes.
+        /// DlgCertitoken lo atiende <paramref name="certitoken"/>.
+        /// </summary>
+        private static List<string> Dialogos(Action accion, Action<DlgCertitoken> certitoken = null)
         {
             List<string> vistos = new List<string>();
             Timer timer = new Timer { Interval = 200 };
@@ -69,6 +104,11 @@ namespace CertiFirmaNET.Tests
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                 {
+                    if (f is DlgCertitoken)
+                    {
+                        certitoken((DlgCertitoken)f);
+                        continue;
+                    }
                     if (f is dlgSignVerify && Campo<List<FileToSign>>(f, "filesSigned") != null)
                         vistos.AddRange(Campo<List<FileToSign>>(f, "filesSigned").Select(a => a.FileNameSigned + "|" + a.GetOperationResult() + "|" + a.Signer));
                     if (f is dlgSignVerify)
@@ -169,10 +209,9 @@ namespace CertiFirmaNET.Tests
             CollectionAssert.AreEqual(new[] { doc + ".p7m|Exito|Firmante Demo", grande + ".p7m|Falla|", Path.Combine(dir, "nofirma.p7m") + "|Falla|", Path.Combine(dir, "alterado.p7m") + "|Falla|Firmante Demo" }, filas);
         }
 
-        [Test]
-        public void FirmarPdfYVerificar()
+        private string Pdf(string nombre)
         {
-            string pdf = Path.Combine(dir, "doc.pdf");
+            string pdf = Path.Combine(dir, nombre);
             using (FileStream f = File.Create(pdf))
             {
                 iTextSharp.text.Document documento = new iTextSharp.text.Document();
@@ -181,9 +220,15 @@ namespace CertiFirmaNET.Tests
                 documento.Add(new iTextSharp.text.Paragraph("Documento de prueba"));
                 documento.Close();
             }
+            return pdf;
+        }
+
+        [Test]
+        public void FirmarPdfYVerificar()
+        {
+            // doc.pdf -firmarPdf: el archivo llega a la lista de la pantalla
             ContainerPDF ventana = new ContainerPDF();
-            frmBrowseBatchPdf firmar = Abrir<frmBrowseBatchPdf>(ventana, "", "rbtnFirmarPdf_Click");
-            Invocar(firmar, "AgregarArchivo", pdf);
+            frmBrowseBatchPdf firmar = Abrir<frmBrowseBatchPdf>(ventana, Pdf("doc.pdf"), "rbtnFirmarPdf_Click");
             string firmado = Path.Combine(dir, "doc_firmado.pdf");
             List<string> filas = Dialogos(() => Invocar(firmar, "bFirmar_Click"));
             CollectionAssert.AreEqual(new[] { firmado + "|Firmado|Firmante Demo", firmado + "|Exito|Firmante Demo" }, filas);
@@ -201,6 +246,42 @@ namespace CertiFirmaNET.Tests
             File.WriteAllBytes(Path.Combine(dir, "alterado.pdf"), bytes);
             filas = Dialogos(() => Invocar(Abrir<chkSign>(ventana, Path.Combine(dir, "alterado.pdf"), "verificar"), "bVerificar_Click"));
             StringAssert.Contains("alterado.pdf|Falla", filas.Single());
+        }
+
+        [Test]
+        public void FirmarConCertificadoDelAlmacen()
+        {
+            // El almacén de mono guarda la llave privada si el PKCS#12 se agrega con su certmgr (README)
+            X509Certificate2 firmante = new X509Certificate2(p12, "1234");
+            Anotar(StoreName.My, firmante, new X509Certificate2(Path.Combine(ca, "raiz.cer")), new X509Certificate2(Path.Combine(ca, "intermedia.cer")));
+            Process.Start(new ProcessStartInfo("certmgr", "-add -c -p 1234 My \"" + p12 + "\"") { UseShellExecute = false, RedirectStandardOutput = true }).WaitForExit();
+            Color[] colores = new Color[2];
+            Action<DlgCertitoken> elegir = dialogo =>
+            {
+                PanelCertificate fila = Campo<Panel>(dialogo, "pnlCertificados").Controls.OfType<PanelCertificate>().Single(p => p.serial == firmante.SerialNumber);
+                Label etiqueta = fila.Controls.OfType<Label>().First();
+                Invocar(etiqueta, "OnMouseEnter", EventArgs.Empty);
+                colores[0] = fila.BackColor;
+                Invocar(etiqueta, "OnMouseLeave", EventArgs.Empty);
+                colores[1] = fila.BackColor;
+                Invocar(etiqueta, "OnClick", EventArgs.Empty);
+            };
+
+            // Un archivo en memoria y uno grande por flujo; la contraseña vacía no abre el PKCS#12
+            string doc = Archivo("almacen.txt", "Firmado con el almacén"), grande = Path.Combine(dir, "almacen.bin");
+            using (FileStream f = File.Create(grande))
+                f.SetLength(Util.TamanoMaximoEnMemoria + 1);
+            ContainerPDF ventana = new ContainerPDF();
+            frmBrowseBatch firmar = Abrir<frmBrowseBatch>(ventana, doc, "firmar", "");
+            Invocar(firmar, "AgregarArchivo", grande);
+            List<string> filas = Dialogos(() => Invocar(firmar, "bAlmacen_Click"), elegir);
+            CollectionAssert.AreEqual(new[] { doc + ".p7m|Firmado|Firmante Demo", grande + ".p7m|Firmado|Firmante Demo",
+                doc + ".p7m|Exito|Firmante Demo", grande + ".p7m|Exito|Firmante Demo " }, filas);
+            CollectionAssert.AreEqual(new[] { ColorTranslator.FromHtml("#CBE8F6").ToArgb(), Color.White.ToArgb() }, colores.Select(c => c.ToArgb()));
+
+            string firmado = Path.Combine(dir, "almacen_firmado.pdf");
+            filas = Dialogos(() => Invocar(Abrir<frmBrowseBatchPdf>(ventana, Pdf("almacen.pdf"), "rbtnFirmarPdf_Click", ""), "bAlmacen_Click"), elegir);
+            CollectionAssert.AreEqual(new[] { firmado + "|Firmado|Firmante Demo", firmado + "|Exito|Firmante Demo" }, filas);
         }
 
         private static int IndexOf(byte[] bytes, string texto)

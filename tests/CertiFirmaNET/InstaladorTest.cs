@@ -19,18 +19,22 @@ namespace CertiFirmaNET.Tests
     {
         private const string Desinstalar = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\";
         private static readonly StoreName[] Almacenes = { StoreName.TrustedPublisher, StoreName.Root, StoreName.CertificateAuthority, StoreName.TrustedPeople };
+        private static readonly StoreLocation[] Ubicaciones = { StoreLocation.LocalMachine, StoreLocation.CurrentUser };
 
         /// <summary>Fija los argumentos del proceso de mono: de ellos sale Application.StartupPath.</summary>
         [DllImport("__Internal")]
         private static extern int mono_runtime_set_main_args(int argc, string[] argv);
 
-        private static bool Esta(StoreName nombre, StoreLocation ubicacion, X509Certificate2 certificado, bool quitar)
+        /// <summary>Indica si el certificado está en el almacén y lo quita o lo pone según <paramref name="dejar"/> (null: lo deja como está).</summary>
+        private static bool Esta(StoreName nombre, StoreLocation ubicacion, X509Certificate2 certificado, bool? dejar)
         {
             X509Store store = new X509Store(nombre, ubicacion);
             store.Open(OpenFlags.ReadWrite);
             bool esta = store.Certificates.Find(X509FindType.FindByThumbprint, certificado.Thumbprint, false).Count > 0;
-            if (quitar)
+            if (dejar == false)
                 store.Remove(certificado);
+            if (dejar == true)
+                store.Add(certificado);
             store.Close();
             return esta;
         }
@@ -47,21 +51,33 @@ namespace CertiFirmaNET.Tests
                 certificados.Add(new X509Certificate2(archivo));
             }
             Assert.AreEqual(2, certificados.Count);
-            // Los almacenes de la máquina solo los toca el instalador: se vacían antes y después.
-            foreach (StoreName nombre in Almacenes)
-                foreach (X509Certificate2 certificado in certificados)
-                    Esta(nombre, StoreLocation.LocalMachine, certificado, true);
-
-            Installer1 instalador = new Installer1 { Context = new InstallContext() };
-            instalador.Context.Parameters["TARGETDIR"] = destino;
-            instalador.Install(new Hashtable());
-            instalador.Commit(new Hashtable());
-
-            foreach (StoreLocation ubicacion in new[] { StoreLocation.LocalMachine, StoreLocation.CurrentUser })
+            // Los almacenes solo los toca el instalador: se vacían antes y al final quedan como estaban.
+            var estaban = new List<Tuple<StoreName, StoreLocation, X509Certificate2>>();
+            foreach (StoreLocation ubicacion in Ubicaciones)
                 foreach (StoreName nombre in Almacenes)
                     foreach (X509Certificate2 certificado in certificados)
-                        Assert.IsTrue(Esta(nombre, ubicacion, certificado, ubicacion == StoreLocation.LocalMachine), ubicacion + " " + nombre + " " + certificado.Subject);
-            Directory.Delete(destino, true);
+                        if (Esta(nombre, ubicacion, certificado, false))
+                            estaban.Add(Tuple.Create(nombre, ubicacion, certificado));
+            try
+            {
+                Installer1 instalador = new Installer1 { Context = new InstallContext() };
+                instalador.Context.Parameters["TARGETDIR"] = destino;
+                instalador.Install(new Hashtable());
+                instalador.Commit(new Hashtable());
+
+                foreach (StoreLocation ubicacion in Ubicaciones)
+                    foreach (StoreName nombre in Almacenes)
+                        foreach (X509Certificate2 certificado in certificados)
+                            Assert.IsTrue(Esta(nombre, ubicacion, certificado, null), ubicacion + " " + nombre + " " + certificado.Subject);
+            }
+            finally
+            {
+                foreach (StoreLocation ubicacion in Ubicaciones)
+                    foreach (StoreName nombre in Almacenes)
+                        certificados.ForEach(c => Esta(nombre, ubicacion, c, false));
+                estaban.ForEach(e => Esta(e.Item1, e.Item2, e.Item3, true));
+                Directory.Delete(destino, true);
+            }
         }
 
         [Test]

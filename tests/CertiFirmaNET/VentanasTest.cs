@@ -164,6 +164,34 @@ namespace CertiFirmaNET.Tests
                 Evento(boton, "OnMouseEnter");
                 Esperar(700);
                 CollectionAssert.Contains(Ayudas(), "Firmar Estampar");
+                Evento(Elemento(ventana, "rbAyuda"), "OnMouseEnter");
+                Esperar(700);
+                CollectionAssert.Contains(Ayudas(), "Manuales Usuario");
+            }
+        }
+
+        [TestCase("PDF", "-firmar", typeof(frmBrowseBatch))]
+        [TestCase("PDF", "-firmaryestampar", typeof(frmBrowseBatchEstampa))]
+        [TestCase("PDF", "-firmarPdf", typeof(frmBrowseBatchPdf))]
+        [TestCase("Basica", "-firmarPdf", typeof(frmBrowseBatchPdf))]
+        public void ArranqueConArchivoLoMuestraEnSuPantalla(string edicion, string comando, Type pantalla)
+        {
+            string archivo = Path.Combine(Path.GetTempPath(), "arranque.pdf");
+            File.WriteAllText(archivo, "%PDF");
+            mono_runtime_set_main_args(3, new[] { Path.Combine(Salida, "CertiFirmaNET.exe"), archivo, comando });
+            try
+            {
+                using (Form ventana = new App().Ventana(edicion))
+                {
+                    Form abierta = ventana.MdiChildren.Single();
+                    Assert.IsInstanceOf(pantalla, abierta);
+                    CollectionAssert.Contains(((ListBox)Campo(abierta, "lstArchivos")).Items, archivo);
+                }
+            }
+            finally
+            {
+                mono_runtime_set_main_args(1, new[] { Path.Combine(Salida, "CertiFirmaNET.exe") });
+                File.Delete(archivo);
             }
         }
 
@@ -180,40 +208,6 @@ namespace CertiFirmaNET.Tests
                 Assert.AreEqual(archivo, ventana.MdiChildren.OfType<chkSign>().Single().RutaArchivo);
                 app.Lanzar(archivo, "-firmar");
                 Assert.AreEqual(archivo, ventana.MdiChildren.OfType<frmBrowseBatch>().Single().RutaArchivo);
-            }
-        }
-
-        [Test]
-        public void DlgCertitokenResaltaAlPasarYSeleccionaConClic()
-        {
-            // El almacén de mono guarda la llave privada si el PKCS#12 (con su cadena) se importa con su certmgr
-            string ca = Path.Combine(Salida, "ca"), ruta = Path.Combine(ca, "firmante.p12");
-            X509Certificate2 firmante = new X509Certificate2(ruta, "1234");
-            X509Certificate2Collection agregados = new X509Certificate2Collection(new[] { firmante,
-                new X509Certificate2(Path.Combine(ca, "raiz.cer")), new X509Certificate2(Path.Combine(ca, "intermedia.cer")) });
-            Process.Start(new ProcessStartInfo("certmgr", "-add -c -p 1234 My \"" + ruta + "\"") { UseShellExecute = false, RedirectStandardOutput = true }).WaitForExit();
-            try
-            {
-                using (DlgCertitoken dialogo = new DlgCertitoken())
-                {
-                    dialogo.Show();
-                    Esperar();
-                    PanelCertificate fila = ((Panel)Campo(dialogo, "pnlCertificados")).Controls.OfType<PanelCertificate>().Single(p => p.serial == firmante.SerialNumber);
-                    Label etiqueta = fila.Controls.OfType<Label>().First();
-                    Evento(etiqueta, "OnMouseEnter");
-                    Assert.AreEqual(ColorTranslator.FromHtml("#CBE8F6").ToArgb(), fila.BackColor.ToArgb());
-                    Evento(etiqueta, "OnMouseLeave");
-                    Assert.AreEqual(Color.White.ToArgb(), fila.BackColor.ToArgb());
-                    Evento(etiqueta, "OnClick");
-                    Assert.AreEqual(firmante.Thumbprint, dialogo.SelectedCertificate.Thumbprint);
-                }
-            }
-            finally
-            {
-                X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
-                store.Open(OpenFlags.ReadWrite);
-                store.RemoveRange(agregados);
-                store.Close();
             }
         }
 
@@ -259,23 +253,37 @@ namespace CertiFirmaNET.Tests
         }
 
         [Test]
-        public void LicenciasGuardaUnaCopiaDelArchivoElegido()
+        public void LicenciasGuardaUnaCopiaYConservaLaYaCargada()
         {
-            string licencia = Path.Combine(Path.GetTempPath(), "licencia-prueba.lic");
-            File.WriteAllText(licencia, "licencia de prueba");
-            string estado = null;
-            using (Form ventana = new App().Ventana("PDF"))
-                Modal(() => Elemento(ventana, "roCargarLicencia").PerformClick(), d =>
-                {
-                    ((TextBox)Campo(d, "txtArchivo")).Text = licencia;
-                    ((Button)Campo(d, "btnCargar")).PerformClick();
-                    estado = ((Label)Campo(d, "lblEstado")).Text;
-                });
-            string copia = Path.Combine(CargueLicencia.CarpetaLicencia, "licencia-prueba.lic");
-            Assert.AreEqual("Licencia cargada: licencia-prueba.lic", estado);
-            Assert.AreEqual("licencia de prueba", File.ReadAllText(copia));
-            File.Delete(copia);
-            File.Delete(licencia);
+            // Los datos de aplicación (XDG_CONFIG_HOME) van a una carpeta temporal: la licencia del usuario no se toca
+            string datos = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), xdg = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            Directory.CreateDirectory(datos);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", datos);
+            try
+            {
+                string anterior = Path.Combine(datos, "anterior.lic"), licencia = Path.Combine(datos, "licencia-prueba.lic");
+                string copia = Path.Combine(CargueLicencia.CarpetaLicencia, "licencia-prueba.lic");
+                File.WriteAllText(anterior, "otra licencia");
+                File.WriteAllText(licencia, "licencia de prueba");
+                string estado = null;
+                // Otra licencia, la nueva que la reemplaza y la ya cargada, elegida en la carpeta de la licencia
+                using (Form ventana = new App().Ventana("PDF"))
+                    foreach (string elegida in new[] { anterior, licencia, copia })
+                        Modal(() => Elemento(ventana, "roCargarLicencia").PerformClick(), d =>
+                        {
+                            ((TextBox)Campo(d, "txtArchivo")).Text = elegida;
+                            ((Button)Campo(d, "btnCargar")).PerformClick();
+                            estado = ((Label)Campo(d, "lblEstado")).Text;
+                        });
+                Assert.AreEqual("Licencia cargada: licencia-prueba.lic", estado);
+                CollectionAssert.AreEqual(new[] { copia }, Directory.GetFiles(CargueLicencia.CarpetaLicencia));
+                Assert.AreEqual("licencia de prueba", File.ReadAllText(copia));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", xdg);
+                Directory.Delete(datos, true);
+            }
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
@@ -19,6 +21,29 @@ namespace Co.Tests
     [SetUpFixture]
     public class Preparacion
     {
+        /// <summary>Lo que se agregó a los almacenes y no estaba: se quita al final.</summary>
+        private readonly List<Action> deshacer = new List<Action>();
+
+        private void Importar(Mono.Security.X509.X509Store almacen, Mono.Security.X509.X509Certificate certificado)
+        {
+            if (!almacen.Certificates.Contains(certificado))
+                deshacer.Add(() => almacen.Remove(certificado));
+            almacen.Import(certificado);
+        }
+
+        private void Importar(Mono.Security.X509.X509Store almacen, Mono.Security.X509.X509Crl crl)
+        {
+            if (!almacen.Crls.Cast<Mono.Security.X509.X509Crl>().Any(c => c.RawData.SequenceEqual(crl.RawData)))
+                deshacer.Add(() => almacen.Remove(crl));
+            almacen.Import(crl);
+        }
+
+        [OneTimeTearDown]
+        public void Limpiar()
+        {
+            deshacer.ForEach(accion => accion());
+        }
+
         [OneTimeSetUp]
         public void Preparar()
         {
@@ -27,13 +52,13 @@ namespace Co.Tests
             // new-certs/Trust, donde busca X509Certificate2.Verify (btls).
             Mono.Security.X509.X509Stores usuario = Mono.Security.X509.X509StoreManager.CurrentUser;
             Mono.Security.X509.X509Certificate raiz = new Mono.Security.X509.X509Certificate(Demo.Raiz), intermedia = new Mono.Security.X509.X509Certificate(Demo.Intermedia);
-            usuario.TrustedRoot.Import(raiz);
-            usuario.IntermediateCA.Import(intermedia);
-            Mono.Security.X509.X509StoreManager.NewCurrentUser.TrustedRoot.Import(raiz);
-            Mono.Security.X509.X509StoreManager.NewCurrentUser.TrustedRoot.Import(intermedia);
+            Importar(usuario.TrustedRoot, raiz);
+            Importar(usuario.IntermediateCA, intermedia);
+            Importar(Mono.Security.X509.X509StoreManager.NewCurrentUser.TrustedRoot, raiz);
+            Importar(Mono.Security.X509.X509StoreManager.NewCurrentUser.TrustedRoot, intermedia);
             using (WebClient cliente = new WebClient())
                 foreach (string crl in new[] { "crl", "crl/raiz.crl" })
-                    usuario.IntermediateCA.Import(new Mono.Security.X509.X509Crl(cliente.DownloadData(Servidor.Prefijo + crl)));
+                    Importar(usuario.IntermediateCA, new Mono.Security.X509.X509Crl(cliente.DownloadData(Servidor.Prefijo + crl)));
         }
     }
 

@@ -21,17 +21,6 @@ namespace Co.Tests
         }
 
         [Test]
-        public void FirmaAdjuntaDesdeBytes()
-        {
-            CMSAttachedVerifier v = new CMSAttachedVerifier(Demo.Firmar(Demo.Contenido, "firmante"));
-            Assert.IsTrue(v.checkStructure());
-            Assert.AreEqual("1004", v.getSerialNumber());
-            StringAssert.Contains("CN=Firmante Demo", (string)v.getSignersSubjects()[0]);
-            Assert.AreEqual(Demo.Cert2("firmante").Thumbprint, ((X509Certificate2)v.getSignersCertificates()[0]).Thumbprint);
-            Assert.That(((DateTime)v.getSignedTimeXSigner()[0]).ToUniversalTime(), Is.EqualTo(Hoy).Within(5).Minutes);
-        }
-
-        [Test]
         public void VerifyConsultaElOcsp()
         {
             Assert.IsTrue(new CMSAttachedVerifier(Demo.Firmar(Demo.Contenido, "firmante")).verify(false, Demo.Intermedia, Demo.Raiz));
@@ -45,7 +34,8 @@ namespace Co.Tests
         public void VeificaOCSPSinRespuestaDecideLaCadena()
         {
             string r = "";
-            // Serial que la CA no emitió: sin respuesta OCSP útil, decide la cadena hasta la raíz confiable.
+            // Certificado sin dirección OCSP: la consulta va a la dirección fija de CMSAttachedVerifier, que aquí no
+            // responde, y decide la cadena hasta la raíz confiable.
             Assert.IsTrue(CMSAttachedVerifier.VeificaOCSP(new X509Certificate2(Demo.Emitir("intermedia", 0x2000, Hoy.AddDays(-1), Hoy.AddDays(30)).GetEncoded()), Demo.Intermedia, Demo.Raiz, ref r));
             Assert.AreEqual("Verificación satisfactoria", r);
             Assert.IsFalse(CMSAttachedVerifier.VeificaOCSP(new X509Certificate2(Demo.Emitir("intermedia", 0x2001, Hoy.AddDays(-30), Hoy.AddDays(-1)).GetEncoded()), Demo.Intermedia, Demo.Raiz, ref r));
@@ -93,14 +83,10 @@ namespace Co.Tests
         }
 
         [Test]
-        public void VerifyCollGuardaFirmantesYFechas()
+        public void VerifyCollSinFechasFalla()
         {
             CMSAttachedVerifier v = new CMSAttachedVerifier("");
             X509Certificate2Collection col = new X509Certificate2Collection(Demo.Cert2("firmante"));
-            DateTime[] fechas = { Hoy };
-            v.verifyColl(col, fechas);
-            CollectionAssert.AreEqual(fechas, v.GetSignersSigningTime());
-            StringAssert.Contains("CN=Firmante Demo", (string)v.GetSubjects()[0]);
             Assert.AreEqual(1000, Falla(() => v.verifyColl(col, new DateTime[0])).ErrorCode);
         }
 

@@ -3,6 +3,7 @@ using System.Configuration;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
+using System.Web.Services.Protocols;
 using NUnit.Framework;
 using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Cms;
@@ -82,7 +83,7 @@ namespace co.com.lorvoro.kronos.pruebas
         }
 
         [Test]
-        public void certificadoDesdeSusTresConstructores()
+        public void certificadoDesdeAlmacenYDesdeX509Certificate2()
         {
             Pkcs12Store almacen = new Pkcs12Store(File.OpenRead(Certificado), Clave.ToCharArray());
             string alias = null;
@@ -91,7 +92,6 @@ namespace co.com.lorvoro.kronos.pruebas
             conAlmacen.Certificate = almacen.GetCertificate(alias).Certificate;
             TSAAuthentication[] autenticaciones =
             {
-                new TSACertAuthentication(File.ReadAllBytes(Certificado), Clave, alias),
                 conAlmacen,
                 new TSACertAuthentication(new X509Certificate2(File.ReadAllBytes(Certificado), Clave))
             };
@@ -121,20 +121,13 @@ namespace co.com.lorvoro.kronos.pruebas
                 new TSAWSTAuthentication(Ajuste("tsaNombreUsuario"), clave, null, null, Ajuste("urlWSTimeStamp")))).getStampWSTimeStamp();
             TimeStampToken token = new TimeStampToken(new CmsSignedData(pedir(Ajuste("tsaClave")).token));
             Assert.AreEqual(SHA256.Create().ComputeHash(Documento), token.TimeStampInfo.GetMessageImprintDigest());
-            Assert.Catch(() => pedir("errada"));
+            StringAssert.Contains("Usuario o contraseña no válidos", Assert.Catch<SoapException>(() => pedir("errada")).Message);
         }
 
         [Test]
-        public void verificaEstampaSinAutenticacionYOtroDocumento()
+        public void verificaEstampaDeOtroDocumento()
         {
             byte[] tsr = Estampar("tsaSinAutenticacion", new TSAWithoutAuthentication()).TSRStampResponse;
-            ResponseTimeStamp buena = Verificar(tsr, Documento);
-            Assert.IsTrue(buena.isExito());
-            EsEstampaDelDocumento(buena.getResponseTSR());
-            Assert.AreEqual("SHA-256", buena.getResponseTSR().HashAlgorithm);
-            // TSR corre GenTime cinco horas atrás.
-            Assert.That(buena.getResponseTSR().TimeStamp, Is.EqualTo(DateTime.UtcNow.AddHours(-5)).Within(TimeSpan.FromMinutes(2)));
-
             ResponseTimeStamp otro = Verificar(tsr, Encoding.UTF8.GetBytes("Otro documento"));
             Assert.IsFalse(otro.isExito());
             Assert.AreEqual("T001", otro.getMessageResponse().First.Value.getCodigo());

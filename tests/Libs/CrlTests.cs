@@ -7,26 +7,29 @@ using NUnit.Framework;
 using Org.BouncyCastle.X509;
 using Servicios;
 
-/// <summary>CrlClientCached con las CRL que publica stubs/Servicios (/crl de la intermedia, /crl/raiz.crl de la raíz).</summary>
-[TestFixture]
-public class CrlTests
+namespace Libs.Tests
 {
-    [Test]
-    public void CrlDelEmisor()
+    /// <summary>CrlClientCached con las CRL que publica stubs/Servicios (/crl de la intermedia, /crl/raiz.crl de la raíz).</summary>
+    [TestFixture]
+    public class CrlTests
     {
-        string url = ConfigurationManager.AppSettings["urlCrl"];
-        X509Crl intermedia = new X509CrlParser().ReadCrl(new WebClient().DownloadData(url));
-        X509Crl raiz = new X509CrlParser().ReadCrl(new WebClient().DownloadData(url + "/raiz.crl"));
-        X509Certificate firmante, ca;
-        Servidor.Cargar("firmante", out _, out firmante);
-        Servidor.Cargar("intermedia", out _, out ca);
+        [Test]
+        public void CrlDelEmisor()
+        {
+            string url = ConfigurationManager.AppSettings["urlCrl"];
+            X509Crl intermedia = new X509CrlParser().ReadCrl(new WebClient().DownloadData(url));
+            X509Crl raiz = new X509CrlParser().ReadCrl(new WebClient().DownloadData(url + "/raiz.crl"));
+            X509Certificate firmante, ca;
+            Servidor.Cargar("firmante", out _, out firmante);
+            Servidor.Cargar("intermedia", out _, out ca);
 
-        CrlClientCached cliente = new CrlClientCached(new List<X509Crl> { intermedia });
-        CollectionAssert.AreEqual(intermedia.GetEncoded(), cliente.GetEncoded(firmante, null));
-        Assert.IsNull(cliente.GetEncoded(ca, null), "la intermedia la emite la raíz, cuya CRL no está");
+            CrlClientCached cliente = new CrlClientCached(new List<X509Crl> { intermedia });
+            CollectionAssert.AreEqual(intermedia.GetEncoded(), cliente.GetEncoded(firmante, null));
+            Assert.IsNull(cliente.GetEncoded(ca, null), "la intermedia la emite la raíz, cuya CRL no está");
 
-        cliente = new CrlClientCached(new List<X509Crl> { raiz, intermedia });
-        CollectionAssert.AreEqual(raiz.GetEncoded(), cliente.GetEncoded(ca, url));
-        CollectionAssert.AreEqual(new[] { raiz.GetEncoded(), intermedia.GetEncoded() }, cliente.GetEncoded1(firmante, null).ToArray());
+            cliente = new CrlClientCached(new List<X509Crl> { raiz, intermedia });
+            CollectionAssert.AreEqual(raiz.GetEncoded(), cliente.GetEncoded(ca, url));
+            CollectionAssert.AreEqual(new[] { raiz.GetEncoded(), intermedia.GetEncoded() }, cliente.GetEncoded1(firmante, null).ToArray());
+        }
     }
 }
