@@ -3,8 +3,12 @@ using System.Text;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;
 using NUnit.Framework;
+using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Operators;
 using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Ocsp;
+using Org.BouncyCastle.X509;
 using co.com.lorvoro.lorvoroException.core;
 using co.com.lorvoro.toVerifyObject.core;
 
@@ -18,6 +22,34 @@ namespace Co.Tests
         private static LorvoroException Falla(TestDelegate accion)
         {
             return Assert.Throws<LorvoroException>(accion);
+        }
+
+        /// <summary>Certificado firmado por la llave de la CA intermedia con el emisor y las entradas AIA dadas.</summary>
+        private static Org.BouncyCastle.X509.X509Certificate Emitido(string emisor, params AccessDescription[] aia)
+        {
+            AsymmetricKeyParameter llave;
+            Org.BouncyCastle.X509.X509Certificate ca;
+            Servicios.Servidor.Cargar("intermedia", out llave, out ca);
+            X509V3CertificateGenerator gen = new X509V3CertificateGenerator();
+            gen.SetSerialNumber(BigInteger.ValueOf(0x2003));
+            gen.SetIssuerDN(new X509Name(emisor));
+            gen.SetSubjectDN(new X509Name("CN=Prueba"));
+            gen.SetNotBefore(Hoy.AddDays(-1));
+            gen.SetNotAfter(Hoy.AddDays(30));
+            gen.SetPublicKey(ca.GetPublicKey());
+            if (aia.Length > 0) gen.AddExtension(X509Extensions.AuthorityInfoAccess, false, new AuthorityInformationAccess(aia));
+            return gen.Generate(new Asn1SignatureFactory("SHA256WithRSA", llave));
+        }
+
+        /// <summary>Respuesta OCSP good del firmante, firmada por la CA intermedia, con el thisUpdate dado.</summary>
+        private static OcspResp RespuestaGood(DateTime thisUpdate)
+        {
+            AsymmetricKeyParameter llave;
+            Org.BouncyCastle.X509.X509Certificate ca;
+            Servicios.Servidor.Cargar("intermedia", out llave, out ca);
+            BasicOcspRespGenerator gen = new BasicOcspRespGenerator(ca.GetPublicKey());
+            gen.AddResponse(new CertificateID(CertificateID.HashSha1, ca, Demo.Cert("firmante").SerialNumber), CertificateStatus.Good, thisUpdate, thisUpdate.AddDays(1), null);
+            return new OCSPRespGenerator().Generate(OcspRespStatus.Successful, gen.Generate(new Asn1SignatureFactory("SHA256WithRSA", llave), new[] { ca }, DateTime.UtcNow));
         }
 
         [Test]
@@ -80,6 +112,10 @@ namespace Co.Tests
             Assert.AreEqual(1024, Falla(() => v.verifySignerThumbprint(null, "00")).ErrorCode);
             // El firmante no está en el almacén de raíces del usuario.
             Assert.AreEqual(1023, Falla(() => v.verifySignerMicrosoftStore(firmante, StoreName.Root)).ErrorCode);
+            // Las dos listas de emisores aceptan los mismos, también AC SUB LORVORO.
+            X509Certificate2 lorvoro = new X509Certificate2(Emitido("STREET=www.lorvoro.com, L=BOGOTA, ST=DISTRITO CAPITAL, C=CO, OU=NIT 830084433-7, O=LORVORO S.A, CN=AC SUB LORVORO").GetEncoded());
+            Assert.IsTrue(CMSAttachedVerifier.checkCertificateLorvoro(lorvoro));
+            CMSAttachedVerifier.checkLorvoroCertificates(lorvoro);
         }
 
         [Test]
@@ -119,6 +155,8 @@ namespace Co.Tests
             CollectionAssert.AreEqual(contenido, File.ReadAllBytes(original));
             StringAssert.Contains("CN=Firmante Demo", v.GetSubject());
             Assert.AreEqual("Firmante Demo", v.GetDNValue("2.5.4.3"));
+            // GetSubject y GetDNValue cierran el archivo: el contenido se extrae otra vez.
+            Assert.AreEqual(original, v.CreateFile());
         }
 
         [Test]
@@ -146,6 +184,24 @@ namespace Co.Tests
             }
             BigInteger noEmitido = BigInteger.ValueOf(0x2000);
             Assert.AreEqual("0", u.ProcessOcspResponse(u.GenerateHttpRequest(u.GenerateOcspRequest(noEmitido, ca), url), noEmitido, ca));
+        }
+
+        [Test]
+        public void OcspUtilsRespuestaViejaYDireccion()
+        {
+            OcspUtils u = new OcspUtils();
+            var ca = Demo.Cert("intermedia");
+            var cert = Demo.Cert("firmante");
+            OcspResp fresca = RespuestaGood(DateTime.UtcNow), vieja = RespuestaGood(DateTime.UtcNow.AddHours(-1));
+            Assert.AreEqual("Validacion Satisfactoria", u.ProcessOcspResponse(fresca, cert, ca));
+            Assert.AreEqual("Validacion Satisfactoria", u.ProcessOcspResponse(fresca, cert.SerialNumber, ca));
+            // Una respuesta good de hace una hora no confirma el estado.
+            Assert.AreEqual("0", u.ProcessOcspResponse(vieja, cert, ca));
+            Assert.AreEqual("0", u.ProcessOcspResponse(vieja, cert.SerialNumber, ca));
+            // La entrada CA Issuers va antes que la OCSP: la dirección es la del respondedor.
+            var aia = Emitido("CN=Intermedia Demo", new AccessDescription(AccessDescription.IdADCAIssuers, new GeneralName(GeneralName.UniformResourceIdentifier, "http://127.0.0.1:8733/intermedia.cer")),
+                new AccessDescription(AccessDescription.IdADOcsp, new GeneralName(GeneralName.UniformResourceIdentifier, "http://127.0.0.1:8733/ocsp")));
+            Assert.AreEqual("http://127.0.0.1:8733/ocsp", u.GetOscpUrl(aia));
         }
 
         [Test]

@@ -399,6 +399,7 @@ namespace co.com.lorvoro.toVerifyObject.core
                 X509Store store = new X509Store(currentStore, StoreLocation.CurrentUser);
                 store.Open(OpenFlags.OpenExistingOnly);
                 X509Certificate2Collection certCollection = store.Certificates;
+                store.Close();
                 X509Certificate2Collection searchCertificates = certCollection.Find(X509FindType.FindByThumbprint, certificate.Thumbprint, true);
                 /* Fail if the certificate is not in the store */
                 if (searchCertificates.Count == 0)
@@ -499,13 +500,17 @@ namespace co.com.lorvoro.toVerifyObject.core
                     fileOut = filename;
 
                     FileStream file = File.Create(fileOut);
-
-                    int readBytes;
-                    while ((readBytes = input.ReadByte()) != -1)
-                        file.WriteByte(Convert.ToByte(readBytes));
-
-                    input.Close();
-                    file.Close();
+                    try
+                    {
+                        int readBytes;
+                        while ((readBytes = input.ReadByte()) != -1)
+                            file.WriteByte(Convert.ToByte(readBytes));
+                    }
+                    finally
+                    {
+                        input.Close();
+                        file.Close();
+                    }
                 }
 
                 return fileOut;
@@ -685,19 +690,25 @@ namespace co.com.lorvoro.toVerifyObject.core
         {
 
             CmsSignedDataParser sp = NewParser();
+            try
+            {
+                sp.GetSignedContent().Drain();
 
-            sp.GetSignedContent().Drain();
+                IEnumerator it = sp.GetSignerInfos().GetSigners().GetEnumerator();
+                it.MoveNext();
 
-            IEnumerator it = sp.GetSignerInfos().GetSigners().GetEnumerator();
-            it.MoveNext();
+                IEnumerator certIt =
+                    sp.GetCertificates("Collection").GetMatches(((SignerInformation)it.Current).SignerID)
+                    .GetEnumerator();
+                certIt.MoveNext();
+                Org.BouncyCastle.X509.X509Certificate c = (certIt.Current as Org.BouncyCastle.X509.X509Certificate);
 
-            IEnumerator certIt =
-                sp.GetCertificates("Collection").GetMatches(((SignerInformation)it.Current).SignerID)
-                .GetEnumerator();
-            certIt.MoveNext();
-            Org.BouncyCastle.X509.X509Certificate c = (certIt.Current as Org.BouncyCastle.X509.X509Certificate);
-
-            return c.SubjectDN;
+                return c.SubjectDN;
+            }
+            finally
+            {
+                sp.Close();
+            }
 
         }
 
@@ -774,10 +785,12 @@ namespace co.com.lorvoro.toVerifyObject.core
         public static Org.BouncyCastle.X509.X509Certificate LoadCertificate(string filename)
         {
             X509CertificateParser cer = new X509CertificateParser();
-            FileStream fis = new FileStream(filename, FileMode.Open);
-            Org.BouncyCastle.X509.X509Certificate cacert = cer.ReadCertificate(fis);
-            fis.Close();
-            return cacert;
+            using (FileStream fis = new FileStream(filename, FileMode.Open))
+            {
+                Org.BouncyCastle.X509.X509Certificate cacert = cer.ReadCertificate(fis);
+                fis.Close();
+                return cacert;
+            }
         }
 
         public static bool checkRevocation(X509Certificate2 cert, X509ChainStatusFlags State)
@@ -962,7 +975,8 @@ namespace co.com.lorvoro.toVerifyObject.core
         {
 
             if (!certificate.Issuer.Equals("CN=AC Subordinada Certic\u00e1mara S.A., O=Sociedad Cameral de Certificación Digital - Certicámara S.A., C=CO") &&
-                !certificate.Issuer.Equals("CN=Certificado Empresarial Clase-A, O=Lorvoro S.A. Entidad de Certificacion, L=Carrera 9 16-21 Bogota, C=CO"))
+                !certificate.Issuer.Equals("CN=Certificado Empresarial Clase-A, O=Lorvoro S.A. Entidad de Certificacion, L=Carrera 9 16-21 Bogota, C=CO") &&
+                !certificate.Issuer.Equals("CN=AC SUB LORVORO, O=LORVORO S.A, OU=NIT 830084433-7, C=CO, S=DISTRITO CAPITAL, L=BOGOTA, STREET=www.lorvoro.com"))
             {
                 throw new LorvoroException(1023, new string[] { certificate.Subject }, new Exception("Confianza del firmante."));
 
@@ -999,7 +1013,10 @@ namespace co.com.lorvoro.toVerifyObject.core
                 certificadoValido = false;
             }
             else
+            {
                 response = respuesta;
+                certificadoValido = respuesta != "Certificado Vencido.";
+            }
 
             if (_continue)
             {

@@ -61,10 +61,12 @@ namespace co.com.lorvoro.toVerifyObject.core
             try
             {
                 X509CertificateParser parser = new X509CertificateParser();
-                FileStream stream = new FileStream(path, FileMode.Open);
-                X509Certificate certificate = parser.ReadCertificate(stream);
-                stream.Close();
-                return certificate;
+                using (FileStream stream = new FileStream(path, FileMode.Open))
+                {
+                    X509Certificate certificate = parser.ReadCertificate(stream);
+                    stream.Close();
+                    return certificate;
+                }
             }
             catch (IOException exception)
             {
@@ -133,6 +135,9 @@ namespace co.com.lorvoro.toVerifyObject.core
                 AuthorityInformationAccess access = AuthorityInformationAccess.GetInstance(obj2);
                 foreach (AccessDescription ad in access.GetAccessDescriptions())
                 {
+                    //Solo las entradas OCSP (no las de CA Issuers)
+                    if (!ad.AccessMethod.Equals(AccessDescription.IdADOcsp))
+                        continue;
                     GeneralName location = ad.AccessLocation;
                     //Conversion del valor de Name en GeneralName en la AIA a IA5String 
                     //y conversion a String
@@ -154,7 +159,7 @@ namespace co.com.lorvoro.toVerifyObject.core
                 return null;
             }
 
-            byte[] bytes = certToVerify.GetExtensionValue(new DerObjectIdentifier(oid)).GetOctets();
+            byte[] bytes = certToVerify.GetExtensionValue(new DerObjectIdentifier(oid))?.GetOctets();
             if (bytes == null)
             {
                 return null;
@@ -285,7 +290,8 @@ namespace co.com.lorvoro.toVerifyObject.core
                             long ticks = Math.Abs(thisUpdate.Ticks - currentTime.Ticks);
                             if (ticks > TimeLimit)
                             {
-                                result = "0";
+                                //Respuesta vencida: no se acepta aunque el estado sea good
+                                return "0";
                             }
 
                             if (singleResponse.GetCertStatus() == null)
@@ -382,7 +388,8 @@ namespace co.com.lorvoro.toVerifyObject.core
                             long ticks = Math.Abs(thisUpdate.Ticks - currentTime.Ticks);
                             if (ticks > TimeLimit)
                             {
-                                result = "0";
+                                //Respuesta vencida: no se acepta aunque el estado sea good
+                                return "0";
                             }
 
                             if (singleResponse.GetCertStatus() == null)
