@@ -50,7 +50,7 @@ namespace co.com.lorvoro.kronos
             url = URL;
             if (hashAlgorithm == null || hashAlgorithm.Length == 0)
             {
-                tsaAlgorithm = "SHA-1";
+                tsaAlgorithm = "SHA-256";
             }
             else
             {
@@ -66,7 +66,7 @@ namespace co.com.lorvoro.kronos
             url = URL;           
             if (TSAAlgorithm == null || TSAAlgorithm.Length == 0)
             {
-                tsaAlgorithm = "SHA-1";
+                tsaAlgorithm = "SHA-256";
             }
             else
             {

@@ -224,11 +224,12 @@ namespace co.com.lorvoro.kronos
                 throw new KronosException(KronosException.getMessage("T109") + " " + ioe.Message);
             }
 
+            // El encabezado se lee antes de cerrar la respuesta
+            string encoding = response.Headers["Content-Transfer-Encoding"];
             inp.Close();
             response.Close();
 
             byte[] respBytes = baos.ToArray();
-            string encoding = response.ContentEncoding;
 
 
             if (encoding != null && System.util.Util.EqualsIgnoreCase(encoding, "base64"))

@@ -1,6 +1,7 @@
 using System;
 using System.Configuration;
 using System.IO;
+using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using System.Web.Services.Protocols;
@@ -15,6 +16,7 @@ using Org.BouncyCastle.Pkcs;
 using Org.BouncyCastle.Security;
 using Org.BouncyCastle.Tsp;
 using Org.BouncyCastle.X509;
+using Org.BouncyCastle.X509.Store;
 using co.com.lorvoro.kronos.authentications;
 using co.com.lorvoro.kronos.exception;
 using co.com.lorvoro.kronos.response;
@@ -122,6 +124,59 @@ namespace co.com.lorvoro.kronos.pruebas
             TimeStampToken token = new TimeStampToken(new CmsSignedData(pedir(Ajuste("tsaClave")).token));
             Assert.AreEqual(SHA256.Create().ComputeHash(Documento), token.TimeStampInfo.GetMessageImprintDigest());
             StringAssert.Contains("Usuario o contraseña no válidos", Assert.Catch<SoapException>(() => pedir("errada")).Message);
+        }
+
+        [Test]
+        public void sinAlgoritmoSeEstampaConSha256()
+        {
+            TSAProperties sinBytes = new TSAProperties(Ajuste("tsaSinAutenticacion"), null, "", new TSAWithoutAuthentication());
+            sinBytes.setBytesToStamp(Documento, false);
+            foreach (TSAProperties propiedades in new[] { new TSAProperties(Ajuste("tsaSinAutenticacion"), null, Documento, false, null, new TSAWithoutAuthentication()), sinBytes })
+                EsEstampaDelDocumento(new TimeStampObject(propiedades).stampObject().getResponseTSR());
+        }
+
+        [Test]
+        public void respuestaEnBase64()
+        {
+            // Una TSA que responde en base64 y lo dice en Content-Transfer-Encoding.
+            HttpListener tsa = new HttpListener();
+            tsa.Prefixes.Add("http://127.0.0.1:8734/");
+            tsa.Start();
+            try
+            {
+                tsa.BeginGetContext(r =>
+                {
+                    HttpListenerContext ctx = tsa.EndGetContext(r);
+                    byte[] cuerpo = Encoding.ASCII.GetBytes(Convert.ToBase64String(Servicios.Tsa.Sellar(Servicios.Servidor.Cuerpo(ctx)).GetEncoded()));
+                    ctx.Response.AddHeader("Content-Transfer-Encoding", "base64");
+                    ctx.Response.Close(cuerpo, false);
+                }, null);
+                EsEstampaDelDocumento(new TimeStampObject(new TSAProperties("http://127.0.0.1:8734/", null, Documento, false, "SHA-256", new TSAWithoutAuthentication())).stampObject().getResponseTSR());
+            }
+            finally
+            {
+                tsa.Close();
+            }
+        }
+
+        [Test]
+        public void estampaConLaCadenaDeLaTsa()
+        {
+            AsymmetricKeyParameter llave;
+            X509Certificate tsa, intermedia, raiz;
+            Servicios.Servidor.Cargar("tsa", out llave, out tsa);
+            Servicios.Servidor.Cargar("intermedia", out _, out intermedia);
+            Servicios.Servidor.Cargar("raiz", out _, out raiz);
+            TimeStampTokenGenerator token = new TimeStampTokenGenerator(llave, tsa, TspAlgorithms.Sha256, "2.999.1");
+            token.SetCertificates(X509StoreFactory.Create("Certificate/Collection", new X509CollectionStoreParameters(new[] { tsa, intermedia, raiz })));
+            TimeStampRequestGenerator pide = new TimeStampRequestGenerator();
+            pide.SetCertReq(true);
+            TimeStampRequest peticion = pide.Generate(TspAlgorithms.Sha256, SHA256.Create().ComputeHash(Documento));
+            TSR tsr = new TSR(new TimeStampResponseGenerator(token, TspAlgorithms.Allowed).Generate(peticion, BigInteger.One, DateTime.UtcNow).GetEncoded());
+            // Los datos de la TSA son los del certificado de estampado, no los de la CA.
+            EsEstampaDelDocumento(tsr);
+            Assert.AreEqual(tsa.CertificateStructure.SubjectPublicKeyInfo.PublicKeyData.GetBytes(), tsr.TsaPublicKey);
+            Assert.AreEqual(tsa.CertificateStructure.SubjectPublicKeyInfo.AlgorithmID.Algorithm.Id, tsr.TsaKeyAlgorithm);
         }
 
         [Test]

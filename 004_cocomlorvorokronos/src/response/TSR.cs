@@ -353,8 +353,8 @@ namespace co.com.lorvoro.kronos.response
 
             // Get TSA certificate
             var iter = timeStampToken.GetCertificates("Collection").GetMatches(null).GetEnumerator();
-            // Every certificate in the token overwrites the TSA fields, so the last one enumerated
-            // wins. With none, those fields stay null.
+            // Solo el certificado con uso extendido de estampado de tiempo llena los campos de la TSA;
+            // los de la cadena (CA) se saltan. Si no hay ninguno, esos campos quedan nulos.
             while (iter.MoveNext())
             {
                 var cert = (Org.BouncyCastle.X509.X509Certificate)iter.Current;
@@ -362,15 +362,18 @@ namespace co.com.lorvoro.kronos.response
                 {
                     // Get the extended key usage extension if it exists
                     Asn1OctetString str = ((X509ExtensionBase)cert).GetExtensionValue(X509Extensions.ExtendedKeyUsage);
+                    if (str == null || !cert.GetExtendedKeyUsage().Contains(KeyPurposeID.IdKPTimeStamping.Id))
+                    {
+                        continue;
+                    }
 
                     // The certificate is converted to the .NET type so callers do not need
                     // BouncyCastle types for it.
                     tsaCertificate = DotNetUtilities.ToX509Certificate(cert);
 
-                    // This stores the certificate's signature bytes and signature algorithm OID,
-                    // not the subject public key.
-                    tsaPublicKey = cert.GetSignature();
-                    tsaKeyAlgorithm = cert.SigAlgOid;
+                    // Llave pública del certificado de la TSA y el OID de su algoritmo.
+                    tsaPublicKey = tsaCertificate.GetPublicKey();
+                    tsaKeyAlgorithm = tsaCertificate.GetKeyAlgorithm();
                     tsaName = tsaCertificate.Subject;
                 }
                 catch (System.Exception e)

@@ -57,14 +57,15 @@ namespace co.com.lorvoro.kronos.verify
                 return response;
             }
 
+            // El resumen se guarda aparte: los parámetros conservan los bytes dados
+            byte[] bytesStampedFile = parameters.BytesStampedFile;
             if (parameters.IsHash == false)
             {
                 System.Security.Cryptography.HashAlgorithm digestAlgorithm = TimeStampConstants.getHasHAlgorithm(respTSR.HashAlgorithm);
 
                 try
                 {
-                    byte[] digest = digestAlgorithm.ComputeHash(parameters.BytesStampedFile);
-                    parameters.BytesStampedFile = digest;
+                    bytesStampedFile = digestAlgorithm.ComputeHash(parameters.BytesStampedFile);
                 }
                 catch (NoSuchAlgorithmException aex)
                 {
@@ -72,7 +73,7 @@ namespace co.com.lorvoro.kronos.verify
                 }
             }
             // Se compara el hash de la estampa con el calculado del documento suministrado
-            if (Convert.ToBase64String(parameters.BytesStampedFile) != Convert.ToBase64String(respTSR.HashedMsg))
+            if (Convert.ToBase64String(bytesStampedFile) != Convert.ToBase64String(respTSR.HashedMsg))
             {
                 response.setExito(false);
                 MessageResponse mr = new MessageResponse();
