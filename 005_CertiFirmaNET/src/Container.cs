@@ -110,10 +110,9 @@ namespace CertiFirmaNET
 		public void ProcessParameters(object sender, string[] args )
 		{ 
 			// Routes a file sent from a second launch. args[0] is the file path and args[1] the
-			// command. args must hold at least two items, because args[1] is read before the
-			// length check. comando holds the mode of the screen now open, and null means no
-			// screen has been opened since startup.
-			if(comando == "-verificar")
+			// command; args with fewer than two items are not routed. comando holds the mode of the
+			// screen now open, and null means no screen has been opened since startup.
+			if(comando == "-verificar" && args.Length > 1)
 			{	
 				if(args[1].ToString() == "-verificar") 
 				{ 
@@ -151,7 +150,7 @@ namespace CertiFirmaNET
 			}
 			else
 			{
-				if(comando == "-firmar")
+				if(comando == "-firmar" && args.Length > 1)
 				{	
 					if(args[1].ToString() == "-verificar")
 					{ 
@@ -178,7 +177,7 @@ namespace CertiFirmaNET
 				}
 				else
 				{
-						if(comando == null)
+						if(comando == null && args.Length > 1)
 						{	
 							if(args[1].ToString() == "-verificar")
 							{ 
@@ -574,6 +573,8 @@ namespace CertiFirmaNET
 			// Only one MDI screen is shown at a time, so every open child is closed before a new
 			// one is created.
 			CloseMdiForm();
+			// La pantalla abierta es la de firma, también cuando la abre ProcessParameters
+			comando = "-firmar";
 
 			frmBrowseBatch frmChild = null;
 			// A null or empty name opens the screen with no file. Otherwise the collected list
@@ -692,6 +693,8 @@ namespace CertiFirmaNET
 		private void verificar()
 		{
 			CloseMdiForm();
+			// La pantalla abierta es la de verificación, también cuando la abre ProcessParameters
+			comando = "-verificar";
 			chkSign frmChild = null;
 			if (nombreArchivo != null && !"".Equals(nombreArchivo))
 			{

@@ -215,7 +215,7 @@ namespace CertiFirmaNET
 					firmar();
 				}
 			}
-			else if (comando == null)
+			else if (comando == null && args.Length > 1)
 			{
 				// With no stored command the layout is the plain "file keyword" pair, so the
 				// keyword sits at index 1.
@@ -632,6 +632,8 @@ namespace CertiFirmaNET
 		private void firmar()
 		{
 			CloseMdiForm();
+			// La pantalla abierta es la de firma, también cuando la abre ProcessParameters
+			comando = "-firmar";
 			frmBrowseBatch frmBrowseBatch;
 			// Both null and empty mean "no file". The same test is used by every opener below.
 			if (nombreArchivo != null && !"".Equals(nombreArchivo))
@@ -756,6 +758,8 @@ namespace CertiFirmaNET
 		private void verificar()
 		{
 			CloseMdiForm();
+			// La pantalla abierta es la de verificación, también cuando la abre ProcessParameters
+			comando = "-verificar";
 			chkSign chkSign;
 			if (nombreArchivo != null && !"".Equals(nombreArchivo))
 			{

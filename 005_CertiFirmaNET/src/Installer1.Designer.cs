@@ -157,12 +157,10 @@ namespace CertiFirmaNET
                             {
                                 string[] Args = a_UninstallString.Split(' ');
                                 
-                                //Workaround para arreglar la obtencion de la ruta del uninstall
+                                //Workaround para arreglar la obtencion de la ruta del uninstall: la ruta va hasta la parte que termina en .exe
                                 System.Diagnostics.ProcessStartInfo _ProcessStartInfo;
-                                if (Args.Length == 6)
-                                    _ProcessStartInfo = new System.Diagnostics.ProcessStartInfo(Args[0]+" "+Args[1]+" "+Args[2], Args[3]+" "+Args[4]+" "+Args[5]);
-                                else
-                                    _ProcessStartInfo = new System.Diagnostics.ProcessStartInfo(Args[0] + " " + Args[1], Args[2] + " " + Args[3]);
+                                int l_Exe = System.Array.FindIndex(Args, a => a.TrimEnd('"').EndsWith(".exe", System.StringComparison.OrdinalIgnoreCase)) + 1;
+                                _ProcessStartInfo = new System.Diagnostics.ProcessStartInfo(string.Join(" ", Args, 0, l_Exe), string.Join(" ", Args, l_Exe, Args.Length - l_Exe));
                                     
                                 _ProcessStartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
                                 System.Diagnostics.Process _Process = System.Diagnostics.Process.Start(_ProcessStartInfo);
@@ -175,12 +173,10 @@ namespace CertiFirmaNET
                                 a_UninstallString = l_UninstallString != null ? l_UninstallString.ToString() : string.Empty;
                                 string[] Args = a_UninstallString.Split(' ');
 
-                                //Workaround para arreglar la obtencion de la ruta del uninstall
+                                //Workaround para arreglar la obtencion de la ruta del uninstall: la ruta va hasta la parte que termina en .exe
                                 System.Diagnostics.ProcessStartInfo _ProcessStartInfo;
-                                if (Args.Length == 4)
-                                    _ProcessStartInfo = new System.Diagnostics.ProcessStartInfo(Args[0]+" "+Args[1]+" "+Args[2], Args[3]);
-                                else
-                                    _ProcessStartInfo = new System.Diagnostics.ProcessStartInfo(Args[0] + " " + Args[1], Args[2]);
+                                int l_Exe = System.Array.FindIndex(Args, a => a.TrimEnd('"').EndsWith(".exe", System.StringComparison.OrdinalIgnoreCase)) + 1;
+                                _ProcessStartInfo = new System.Diagnostics.ProcessStartInfo(string.Join(" ", Args, 0, l_Exe), string.Join(" ", Args, l_Exe, Args.Length - l_Exe));
 
 
                                 _ProcessStartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;

@@ -54,7 +54,8 @@ namespace CertiFirmaNET
             : this()
         {
             this.filesSigned = filesSigned;
-            list = new ListView.ListViewItemCollection(lVSignedFiles);
+            //-- Lista aparte: Load muestra en lVSignedFiles una fila verificada por archivo
+            list = new ListView.ListViewItemCollection(new ListView());
 
 
             int i = 1;
@@ -199,6 +200,7 @@ namespace CertiFirmaNET
                             }
 
                             verificationSt = allSignaturesValid ? Exito : Falla;
+                            reader.Close();
                         }
                         else
                         {
@@ -268,7 +270,8 @@ namespace CertiFirmaNET
             {
                 if (filesSigned != null && filesSigned.Count > 0)
                 {
-                    FileToSign fileToSign = filesSigned[id];
+                    //-- Las filas son solo los archivos firmados: el archivo se busca por su ruta, no por el índice
+                    FileToSign fileToSign = filesSigned.Find(f => f.FileNameSigned == lvI.SubItems[1].Text);
                     String selectedItem = lvI.SubItems[1].Text;
                     if (System.IO.Path.GetExtension(fileToSign.FileNameSigned).Equals(".pdf"))
                     {

@@ -81,8 +81,17 @@ namespace CertiFirmaNET.Tests
         }
 
         [Test]
-        public void NoInstalaSobreUnaVersionAnterior()
+        public void NoInstalaSobreUnaVersionAnteriorYLaDesinstala()
         {
+            // El desinstalador de la versión anterior deja sus argumentos en una marca
+            string carpeta = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), marca = Path.Combine(carpeta, "marca");
+            Directory.CreateDirectory(carpeta);
+            Assert.IsFalse(new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(new System.CodeDom.Compiler.CompilerParameters { GenerateExecutable = true, OutputAssembly = Path.Combine(carpeta, "desinstalar.exe") },
+                "class M { static void Main(string[] a) { System.IO.File.WriteAllText(@\"" + marca + "\", string.Join(\" \", a)); } }").Errors.HasErrors);
+            // Los errores de Rollback se muestran en un MessageBox: se cierran
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
+            timer.Start();
             foreach (string version in new[] { "CertiTool3.0.0.0", "Certifirma_is1" })
             {
                 RegistryKey clave = Registry.LocalMachine.CreateSubKey(Desinstalar + version);
@@ -91,8 +100,14 @@ namespace CertiFirmaNET.Tests
                     clave.SetValue("DisplayName", "Versión anterior");
                     // Sin UninstallString no cuenta como instalada.
                     new Installer1().Install(new Hashtable());
-                    clave.SetValue("UninstallString", "desinstalar.exe /x");
-                    Assert.Throws<InstallException>(() => new Installer1().Install(new Hashtable()), version);
+                    clave.SetValue("UninstallString", Path.Combine(carpeta, "desinstalar.exe") + " /x");
+                    clave.SetValue("QuietUninstallString", Path.Combine(carpeta, "desinstalar.exe") + " /SILENT");
+                    Hashtable estado = new Hashtable();
+                    Assert.Throws<InstallException>(() => new Installer1().Install(estado), version);
+                    // Como installutil: Install falló, Rollback desinstala la versión anterior
+                    new Installer1().Rollback(estado);
+                    Assert.AreEqual(version == "Certifirma_is1" ? "/SILENT" : "/x", File.Exists(marca) ? File.ReadAllText(marca) : null, version);
+                    File.Delete(marca);
                 }
                 finally
                 {
@@ -100,6 +115,8 @@ namespace CertiFirmaNET.Tests
                     Registry.LocalMachine.DeleteSubKeyTree(Desinstalar + version);
                 }
             }
+            timer.Stop();
+            Directory.Delete(carpeta, true);
         }
 
         private static ToolStripItem Boton(Control control, string texto)

@@ -204,6 +204,9 @@ namespace CertiFirmaNET.Tests
             App app = new App();
             using (Form ventana = app.Ventana(edicion))
             {
+                // Solo la ruta, sin comando: no abre nada
+                ventana.GetType().GetMethod("ProcessParameters").Invoke(ventana, new object[] { app, new[] { archivo } });
+                Assert.IsInstanceOf<frmMain>(ventana.MdiChildren.Single());
                 app.Lanzar(archivo, "-verificar");
                 Assert.AreEqual(archivo, ventana.MdiChildren.OfType<chkSign>().Single().RutaArchivo);
                 app.Lanzar(archivo, "-firmar");
