@@ -125,8 +125,8 @@ namespace TimeStampingClientServices
                         if (extValue != null && ExtendedKeyUsage.GetInstance(Asn1Object.FromByteArray(extValue.GetOctets())).HasKeyPurposeId(KeyPurposeID.IdKPTimeStamping))
                         {
                             tsaCertificate = x509Cert; //mandamos el del TSA
-                            tsaPublicKey = x509Cert.GetSignature();
-                            tsaKeyAlgorithm = x509Cert.SigAlgOid;
+                            tsaPublicKey = x509Cert.CertificateStructure.SubjectPublicKeyInfo.GetEncoded();
+                            tsaKeyAlgorithm = x509Cert.CertificateStructure.SubjectPublicKeyInfo.AlgorithmID.Algorithm.Id;
                         }
                     }
                     if (tsr.TimeStampToken.TimeStampInfo.Nonce != null)
@@ -152,27 +152,27 @@ namespace TimeStampingClientServices
                         {
                             failInfo += (failInfo != "" ? ", " : "") + "Bad Algorithm";
                         }
-                        else if ((failCode & PkiFailureInfo.BadRequest) != 0)
+                        if ((failCode & PkiFailureInfo.BadRequest) != 0)
                         {
                             failInfo += (failInfo != "" ? ", " : "") + "Bad Request";
                         }
-                        else if ((failCode & PkiFailureInfo.BadDataFormat) != 0)
+                        if ((failCode & PkiFailureInfo.BadDataFormat) != 0)
                         {
                             failInfo += (failInfo != "" ? ", " : "") + "Bad Data Format";
                         }
-                        else if ((failCode & PkiFailureInfo.TimeNotAvailable) != 0)
+                        if ((failCode & PkiFailureInfo.TimeNotAvailable) != 0)
                         {
                             failInfo += (failInfo != "" ? ", " : "") + "Time Not Available";
                         }
-                        else if ((failCode & PkiFailureInfo.UnacceptedPolicy) != 0)
+                        if ((failCode & PkiFailureInfo.UnacceptedPolicy) != 0)
                         {
                             failInfo += (failInfo != "" ? ", " : "") + "Unaccepted Policy";
                         }
-                        else if ((failCode & PkiFailureInfo.AddInfoNotAvailable) != 0)
+                        if ((failCode & PkiFailureInfo.AddInfoNotAvailable) != 0)
                         {
                             failInfo += (failInfo != "" ? ", " : "") + "Additional Info Not Available";
                         }
-                        else if ((failCode & PkiFailureInfo.SystemFailure) != 0)
+                        if ((failCode & PkiFailureInfo.SystemFailure) != 0)
                         {
                             failInfo += (failInfo != "" ? ", " : "") + "System Failure";
                         }

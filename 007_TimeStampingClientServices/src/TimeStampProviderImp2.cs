@@ -392,14 +392,14 @@ namespace TimeStampingClientServices
                     if (keystorePath != null)
                     {
                         nl = "4";
-                        FileStream tsaFile = new FileStream(keystorePath, FileMode.Open);
+                        using (FileStream tsaFile = new FileStream(keystorePath, FileMode.Open))
+                        {
+                            nl = "5";
+                            keystore = new Pkcs12Store(tsaFile, password.ToCharArray());
 
-                        nl = "5";
-                        keystore = new Pkcs12Store(tsaFile, password.ToCharArray());
-
-                        alias = (string) keystoreInfo["alias"];
-                        nl = "6";
-                        tsaFile.Close();
+                            alias = (string) keystoreInfo["alias"];
+                            nl = "6";
+                        }
 
                         if (alias == null)
                         {
@@ -473,9 +473,10 @@ namespace TimeStampingClientServices
                 {
                     String certificate = (String) additionalInfo["certificate"];
                     X509CertificateParser parser = new X509CertificateParser();
-                    Stream inStream = new FileStream(certificate, FileMode.Open);
-                    signerCert = parser.ReadCertificate(inStream);
-                    inStream.Close();
+                    using (Stream inStream = new FileStream(certificate, FileMode.Open))
+                    {
+                        signerCert = parser.ReadCertificate(inStream);
+                    }
                 }
                 else
                 {
@@ -572,13 +573,15 @@ namespace TimeStampingClientServices
                 {
                     String crl = (String) additionalInfo["crl"];
                     X509CrlParser crlParser = new X509CrlParser();
-                    Stream inStream = new FileStream(crl, FileMode.Open);
-                    X509Crl x509Crl = crlParser.ReadCrl(inStream);
-                    inStream.Close();
+                    X509Crl x509Crl;
+                    using (Stream inStream = new FileStream(crl, FileMode.Open))
+                    {
+                        x509Crl = crlParser.ReadCrl(inStream);
+                    }
 
                     if (x509Crl.IsRevoked(signerCert))
                     {
-                        if (x509Crl.GetRevokedCertificate(signerCert.SerialNumber).RevocationDate < stamp.GetTime())
+                        if (x509Crl.GetRevokedCertificate(signerCert.SerialNumber).RevocationDate < stamp.GetTime().ToUniversalTime())
                         {
                             return 21;
                         }

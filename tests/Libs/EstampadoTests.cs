@@ -10,6 +10,7 @@ using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Crypto.Operators;
 using Org.BouncyCastle.Math;
+using Org.BouncyCastle.Security;
 using Org.BouncyCastle.X509;
 using Servicios;
 using TimeStampingClientServices;
@@ -82,6 +83,9 @@ namespace Libs.Tests
             Assert.AreEqual(TSR.GRANTED, tsr.GetStatus());
             Assert.IsTrue(tsr.IsCertificateAttached());
             StringAssert.Contains("Intermedia Demo", tsr.GetTsaName());
+            X509Certificate certTsa;
+            Servidor.Cargar("tsa", out _, out certTsa);
+            Assert.AreEqual(certTsa.GetPublicKey(), PublicKeyFactory.CreateKey(tsr.GetTsaPublicKey()), "la llave pública del certificado de la TSA");
             Assert.That(tsr.GetTime(), Is.EqualTo(DateTime.Now).Within(TimeSpan.FromMinutes(2)));
             Assert.AreEqual(0, p.verifyFileStamp(Documento, tsr, new Hashtable()));
             Assert.AreEqual(0, p.verifyHashStamp(p.getHash(Documento), tsr, new Hashtable { { TimeStampConstants.TIME_STAMP_REQ, tsq } }));
@@ -151,6 +155,8 @@ namespace Libs.Tests
 
             // Revocado antes de la estampa: 21; revocado después: la estampa sigue buena.
             info[TimeStampConstants.CRL] = Crl(llave, ca, tsa.SerialNumber, DateTime.UtcNow.AddDays(-1));
+            Assert.AreEqual(21, p.verifyFileStamp(Documento, tsr, info));
+            info[TimeStampConstants.CRL] = Crl(llave, ca, tsa.SerialNumber, DateTime.UtcNow.AddHours(-1)); // también fuera de UTC (TZ=America/Bogota)
             Assert.AreEqual(21, p.verifyFileStamp(Documento, tsr, info));
             TSR adjunto = p.sendStampRequest(p.generateStampRequest(Documento, Cliente(true)), false);
             Assert.AreEqual(21, p.verifyFileStamp(Documento, adjunto, new Hashtable { { TimeStampConstants.CRL, info[TimeStampConstants.CRL] } }));
