@@ -112,7 +112,9 @@ namespace CertiFirmaNET
 			// Routes a file sent from a second launch. args[0] is the file path and args[1] the
 			// command; args with fewer than two items are not routed. comando holds the mode of the
 			// screen now open, and null means no screen has been opened since startup.
-			if(comando == "-verificar" && args.Length > 1)
+			if(args.Length < 2)
+				return;
+			if(comando == "-verificar")
 			{	
 				if(args[1].ToString() == "-verificar") 
 				{ 
@@ -150,7 +152,7 @@ namespace CertiFirmaNET
 			}
 			else
 			{
-				if(comando == "-firmar" && args.Length > 1)
+				if(comando == "-firmar")
 				{	
 					if(args[1].ToString() == "-verificar")
 					{ 
@@ -177,7 +179,7 @@ namespace CertiFirmaNET
 				}
 				else
 				{
-						if(comando == null && args.Length > 1)
+						if(comando == null)
 						{	
 							if(args[1].ToString() == "-verificar")
 							{ 

@@ -263,7 +263,6 @@ namespace CertiFirmaNET
             if (lVSignedFiles.SelectedIndices.Count < 1)
                 return;
 
-            int id = lVSignedFiles.SelectedIndices[0];
             ListViewItem lvI = lVSignedFiles.SelectedItems[0];
 
             try

@@ -362,7 +362,7 @@ namespace co.com.lorvoro.kronos.response
                 {
                     // Get the extended key usage extension if it exists
                     Asn1OctetString str = ((X509ExtensionBase)cert).GetExtensionValue(X509Extensions.ExtendedKeyUsage);
-                    if (str == null || !cert.GetExtendedKeyUsage().Contains(KeyPurposeID.IdKPTimeStamping.Id))
+                    if (str == null || !ExtendedKeyUsage.GetInstance(Asn1Object.FromByteArray(str.GetOctets())).HasKeyPurposeId(KeyPurposeID.IdKPTimeStamping))
                     {
                         continue;
                     }

@@ -788,7 +788,6 @@ namespace co.com.lorvoro.toVerifyObject.core
             using (FileStream fis = new FileStream(filename, FileMode.Open))
             {
                 Org.BouncyCastle.X509.X509Certificate cacert = cer.ReadCertificate(fis);
-                fis.Close();
                 return cacert;
             }
         }
@@ -974,9 +973,7 @@ namespace co.com.lorvoro.toVerifyObject.core
         public static void checkLorvoroCertificates(X509Certificate2 certificate)
         {
 
-            if (!certificate.Issuer.Equals("CN=AC Subordinada Certic\u00e1mara S.A., O=Sociedad Cameral de Certificación Digital - Certicámara S.A., C=CO") &&
-                !certificate.Issuer.Equals("CN=Certificado Empresarial Clase-A, O=Lorvoro S.A. Entidad de Certificacion, L=Carrera 9 16-21 Bogota, C=CO") &&
-                !certificate.Issuer.Equals("CN=AC SUB LORVORO, O=LORVORO S.A, OU=NIT 830084433-7, C=CO, S=DISTRITO CAPITAL, L=BOGOTA, STREET=www.lorvoro.com"))
+            if (!checkCertificateLorvoro(certificate))
             {
                 throw new LorvoroException(1023, new string[] { certificate.Subject }, new Exception("Confianza del firmante."));
 

@@ -64,7 +64,6 @@ namespace co.com.lorvoro.toVerifyObject.core
                 using (FileStream stream = new FileStream(path, FileMode.Open))
                 {
                     X509Certificate certificate = parser.ReadCertificate(stream);
-                    stream.Close();
                     return certificate;
                 }
             }
